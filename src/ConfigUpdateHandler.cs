@@ -1,0 +1,4 @@
+/// <summary>
+/// Delegate shape for handlers that receive a YandexAppMetricaConfig instance.
+/// </summary>
+public delegate void ConfigUpdateHandler(YandexAppMetricaConfig config);

@@ -1,0 +1,22 @@
+using P31.SceneManagement;
+using UnityEngine;
+/// <summary>
+/// Shows the waving hand in place of the resting hand while it waves, then swaps back when the wave
+/// ends.
+/// </summary>
+public class GonyaCharacterController : BaseCharacterController
+{
+    [SerializeField] private tk2dSprite unnecessaryHand;
+    protected override void WavingHand()
+    {
+        unnecessaryHand.SetAlpha(0, 0.1f);
+        waveHand.SetAlpha(1, 0.1f);
+        base.WavingHand();
+    }
+
+    protected override void EndingWave()
+    {
+        unnecessaryHand.SetAlpha(1, 0.1f);
+        waveHand.SetAlpha(0, 0.1f);
+    }
+}

@@ -1,0 +1,8 @@
+using P31.SceneManagement;
+using UnityEngine;
+/// <summary>
+/// Uses the base behaviour unchanged.
+/// </summary>
+public class LapaCharacterController : BaseCharacterController
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to the base window.
+/// </summary>
+public class PopupChooseLanguage : PopupScreenWindow 
+{
+   
+}

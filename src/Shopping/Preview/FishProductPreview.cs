@@ -1,0 +1,23 @@
+using Shopping.Products;
+using System;
+using UnityEngine;
+
+namespace Shopping.Preview
+{
+    public class FishProductPreview : BaseProductPreview
+    {
+
+        [Header("Product parameters")]
+        [SerializeField, Space(10)] private FishProductsIDs _productID;
+
+        /// <summary>
+        /// Sets category and id, then base.Init marks the preview as initialized.
+        /// </summary>
+        public override void Init()
+        {
+            _category = Categories.CategoryIDs.Fish;
+            _productIDValue = (Int32)_productID;
+            base.Init();
+        }
+    }
+}

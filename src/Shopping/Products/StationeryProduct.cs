@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace Shopping.Products
+{
+    public class StationeryProduct : BaseProduct
+    {
+        [Header("Product parameters")]
+        [SerializeField, Space(10)] private StationeryProductsIDs _productID;
+
+        /// <summary>
+        /// Sets category and id before base.Init, which reads both for the unlock check.
+        /// </summary>
+        public override void Init()
+        {
+            _category = Categories.CategoryIDs.Stationery;
+            _productIDValue = (Int32)_productID;
+            base.Init();
+        }
+    }
+}

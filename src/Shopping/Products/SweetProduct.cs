@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace Shopping.Products
+{
+    public class SweetProduct : BaseProduct
+    {
+        [Header("Product parameters")]
+        [SerializeField, Space(10)] private SweetProductsIDs _productID;
+
+        /// <summary>
+        /// Sets category and id before base.Init, which reads both for the unlock check.
+        /// </summary>
+        public override void Init()
+        {
+            _category = Categories.CategoryIDs.Sweet;
+            _productIDValue = (Int32)_productID;
+            base.Init();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace Shopping.Products
+{
+    public class TeaProduct : BaseProduct
+    {
+        [Header("Product parameters")]
+        [SerializeField, Space(10)] private TeaProductsIDs _productID;
+
+        /// <summary>
+        /// Sets category and id before base.Init, which reads both for the unlock check.
+        /// </summary>
+        public override void Init()
+        {
+            _category = Categories.CategoryIDs.Tea;
+            _productIDValue = (Int32)_productID;
+            base.Init();
+        }
+    }
+}

@@ -89,7 +89,7 @@ public class CatchTheEggsEggController : MonoBehaviour
 	    {
 		    // Each saved sticker id is expected to exist in the sticker config; Find returns null
 		    // when it is missing.
-		    var currentSticker = Instantiate(_stickerData.EasterStickerConfigs.Find(obj => obj.StickerId == data.StickerID).StickerPrefab);
+		    var currentSticker = _diContainer.InstantiatePrefabForComponent<CustomEggSticker>(_stickerData.EasterStickerConfigs.Find(obj => obj.StickerId == data.StickerID).StickerPrefab);
             currentSticker.transform.SetParent(transform);
             currentSticker.transform.localPosition = data.Position;
             currentSticker.transform.localScale = Vector3.one;

@@ -11,7 +11,6 @@ using Shopping.Categories;
 using Shopping.Character;
 using Shopping.Config;
 using Shopping.Products;
-using Shopping.Utils;
 using UnityEngine;
 using Zenject;
 using Random = UnityEngine.Random;
@@ -245,10 +244,10 @@ public class ChooseCharacterController : MonoBehaviour
 
             if (_cycleHolder.CurrentGameplayCycleComplete)
             {
-                // For a multi-character cycle whose shelf table yields Cats, there is no shelf to
+                // For a multi-character cycle whose shelf table yields None, there is no shelf to
                 // unlock. The cycle is counted and refreshed without a popup.
                 if (_currentCycle.CycleCharactersConfig.Count > 1 &&
-                    _shelvesHolder.FindShelfForUnlock(_currentCycle.CycleNumber) == CategoryIDs.Cats)
+                    _shelvesHolder.FindShelfForUnlock(_currentCycle.CycleNumber) == CategoryIDs.None)
                 {
                     // This guard keeps CompleteGameplayCycles from being counted twice for the
                     // same cycle number.
@@ -579,8 +578,8 @@ public class ChooseCharacterController : MonoBehaviour
     {
         var shelfForUnlock = _shelvesHolder.FindShelfForUnlock(_currentCycle.CycleNumber);
 
-        // Cats marks that this cycle has no shelf to unlock.
-        if (shelfForUnlock != CategoryIDs.Cats)
+        // None marks that this cycle has no shelf to unlock.
+        if (shelfForUnlock != CategoryIDs.None)
         {
             _shelvesHolder.UnlockShelf(_currentCycle.CycleNumber);
 

@@ -9,7 +9,7 @@ public class CustomEggScaleController : MonoBehaviour
 	{
 		// On a 4:3 screen or a narrower one the serialized offset and scale are applied once at
 		// start.
-		if(DeviceInfo.DeviceAspectRatio <= AspectRatio.Aspect42)
+		if(DeviceInfo.DeviceAspectRatio <= DeviceAspectRatio.ratio_4x3)
 		{
 			transform.position += new Vector3(_offset.x, _offset.y, 0);
 			transform.localScale = _scale;

@@ -15,6 +15,7 @@ public class CustomTreeController : MonoBehaviour
 	private Store.InAppController _inappController;
 	[Inject]
 	private Store.InAppDictionary _inappDictionary;
+	[Inject] private DiContainer _container;
 [SerializeField]
 	private GameObject lockedPanel;
 	[SerializeField] private List<tk2dBaseSprite> spriteHideByBuying;
@@ -98,7 +99,7 @@ public class CustomTreeController : MonoBehaviour
         // Each config toy starts on its own cupboard waypoint, found by item ID.
         foreach (var toy in config.toys)
         {
-	        var item = Instantiate(toy);
+	        var item = _container.InstantiatePrefabForComponent<AbstractCustomTreeItem>(toy);
 	        item.SetToy(false, cupBoard.homeWps[item.ID].localPosition, cupBoard.transform);
 	        items.Add(item);
         }
@@ -122,7 +123,7 @@ public class CustomTreeController : MonoBehaviour
 		    {
 			    // The saved id is used as an index into config.toys, so a toy's ID must equal its
 			    // position in that list.
-			    var item = Instantiate(config.toys[toy.id]);
+			    var item = _container.InstantiatePrefabForComponent<AbstractCustomTreeItem>(config.toys[toy.id]);
 			    item.SetToy(toy.onTree, toy.homePosition, toy.onTree ? tree.transform : cupBoard.transform);
 			    if (item.OnTree)
 			    {
@@ -140,7 +141,7 @@ public class CustomTreeController : MonoBehaviour
 		    {
 			    if (toy.onTree)
 			    {
-				    var item = Instantiate(config.toys[toy.id]);
+				    var item = _container.InstantiatePrefabForComponent<AbstractCustomTreeItem>(config.toys[toy.id]);
 				    item.SetToy(toy.onTree, toy.homePosition, tree.transform);
 				    item.DisableEditing();
 				    if (item.OnTree)

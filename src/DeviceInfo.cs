@@ -49,7 +49,7 @@ public sealed class DeviceInfo : ITickable
         var widthInInches = Screen.width / Screen.dpi;
         var heightInInches = Screen.height / Screen.dpi;
         var diagonalInInches = Mathf.Sqrt(Mathf.Pow(widthInInches, 2) + Mathf.Pow(heightInInches, 2));
-        return diagonalInInches > 6.5f ? DeviceType.Tablet : DeviceType.Phone;
+        return diagonalInInches > 6.5f ? DeviceType.tablet : DeviceType.phone;
     }
 
     public float GetDeviceAspectRatioFloat()

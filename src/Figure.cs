@@ -107,8 +107,8 @@ public class Figure : AbstractButton
     {
         if (!_popupManager.IsAnyPopupsOpened)
         {
-            cry.StopSoundGroup(SoundGroup.Voice);
-            cry.PlayVoice("v_t_snowFigures_gameplay");
+            SoundManager.StopSoundGroup(SoundGroup.Voice);
+            SoundManager.PlayVoice("v_t_snowFigures_gameplay");
         }
     }
 
@@ -118,7 +118,7 @@ public class Figure : AbstractButton
     /// </summary>
     private void SetCompletedHandler()
     {
-        cry.PlaySfx("s_rightInteract1");
+        SoundManager.PlaySfx("s_rightInteract1");
         _selectedSet.gameObject.SetActive(false);
         _selectedSet.OnSetCompleted -= SetCompletedHandler;
         _selectedSet.OnSegmentConnected -= SegmentConnectedHandler;
@@ -129,7 +129,7 @@ public class Figure : AbstractButton
     {
         // Any connection stops the repeating hint; StartPaint for the next set restarts it.
         CancelInvoke("TutorialSound");
-        cry.PlaySfx("ui_click");
+        SoundManager.PlaySfx("ui_click");
     }
 
     /// <summary>
@@ -150,8 +150,8 @@ public class Figure : AbstractButton
         if (isFindNotCoomplete)
         {
             StartPaint();
-            cry.StopSoundGroup(SoundGroup.Voice);
-            cry.PlayVoice("v_snowFigures_half");
+            SoundManager.StopSoundGroup(SoundGroup.Voice);
+            SoundManager.PlayVoice("v_snowFigures_half");
         }
         else
         {
@@ -161,8 +161,8 @@ public class Figure : AbstractButton
 
     private void FinishPainting()
     {
-        cry.StopSoundGroup(SoundGroup.Voice);
-        cry.PlayVoice("v_snowFigures_end");
+        SoundManager.StopSoundGroup(SoundGroup.Voice);
+        SoundManager.PlayVoice("v_snowFigures_end");
         _figureController.Finish(2);
         _result.ForEach(obj =>
         {

@@ -1,14 +1,11 @@
 using ChooseCharacter.Shelf;
 using Store;
-using ValtaRix.Common;
-using ValtaRix.Path;
 using UnityEngine;
 using Zenject;
 using PushNotifications;
 using Shopping.Config;
 using SoundsFramework;
 using Analytics;
-using UnityEngine.EventSystems;
 
 public class GlobalInstaller : MonoInstaller
 {
@@ -55,6 +52,7 @@ public class GlobalInstaller : MonoInstaller
 		// The popup manager comes from a new instance of the popup camera prefab.
 		Container.Bind<PopupManager>().FromComponentInNewPrefab(popupCameraPrefab).AsSingle();
         Container.Install<CommonSubmoduleInstaller>();
+        Container.Install<ParentalControl.ParentalControlInstaller<NumericParentalControl>>();
         Container.Install<GlobalPushNotificationInstaller>();
         Container.BindInterfacesAndSelfTo<AppTimerCounterReporter>().AsSingle();
         Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();

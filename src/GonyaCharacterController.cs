@@ -1,4 +1,3 @@
-using P31.SceneManagement;
 using UnityEngine;
 /// <summary>
 /// Shows the waving hand in place of the resting hand while it waves, then swaps back when the wave

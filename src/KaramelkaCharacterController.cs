@@ -1,4 +1,3 @@
-using P31.SceneManagement;
 using UnityEngine;
 /// <summary>
 /// Overrides the wave with an empty method, so WaveHand does nothing.

@@ -1,4 +1,3 @@
-using P31.SceneManagement;
 using UnityEngine;
 /// <summary>
 /// Uses the base behaviour unchanged.

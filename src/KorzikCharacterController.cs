@@ -1,4 +1,3 @@
-using P31.SceneManagement;
 using UnityEngine;
 /// <summary>
 /// Swaps the resting hand out for the waving hand and back again around each wave.

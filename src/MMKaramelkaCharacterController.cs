@@ -1,6 +1,4 @@
 using DG.Tweening;
-using P31.SceneManagement;
-using Stores;
 using UnityEngine;
 
 /// <summary>

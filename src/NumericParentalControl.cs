@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Zenject;
+using Localization;
 
 /// <summary>
 /// Parent check: the player must tap the three digits in the spoken order.

@@ -9,7 +9,7 @@ public class PlatformController : MonoBehaviour
 	{
 		// Ratios up to 3:2, which includes 4:3, use the 4x3 layout; wider screens use the other
 		// layout.
-		if(DeviceInfo.DeviceAspectRatio <= DeviceInfo.AspectRatios.r3x2)
+		if(DeviceInfo.DeviceAspectRatio <= DeviceAspectRatio.ratio_3x2)
 		{
 			objects4x3.SetActive(true);
 			objectsOther.SetActive(false);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TycoonBuilder;
-using TycoonBuilder.Localisation;
 using Zenject;
 
 namespace Advertisment

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZergRush;
 
 namespace GameMechanicsStorage.PointsConnection
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Zenject;
 using Shopping.Preview;
 using Shopping.Config;
-using Shopping.Agent;
 using Shopping.Categories;
 
 namespace Shopping.ShoppingList

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using Shopping.Agent;
 using Shopping.Products;
 
 namespace Shopping.ShoppingList

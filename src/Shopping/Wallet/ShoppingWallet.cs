@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using Zenject;
-using Shopping.Agent;
 using Shopping.CashDesk;
 
 namespace Shopping.Wallet
@@ -32,7 +31,7 @@ namespace Shopping.Wallet
         /// </summary>
         public void Activate()
         {
-            _soundManager.PlaySfx(showSound);
+            SoundManager.PlaySfx(showSound);
             transform.DOLocalMove(new Vector3(0, 0, -3), 0.5f).SetEase(Ease.OutCubic).OnComplete(() => { Collider.enabled = true; });
             _papers[0].transform.DOScale(1.1f, 0.5f).SetDelay(0f).SetEase(Ease.InQuad).SetLoops(-1, LoopType.Yoyo);
             _papers[1].transform.DOScale(1.1f, 0.5f).SetDelay(0.3f).SetEase(Ease.InQuad).SetLoops(-1, LoopType.Yoyo);
@@ -69,7 +68,7 @@ namespace Shopping.Wallet
 
         void SpendPaper(ShoppingWalletPaper paper)
         {
-            _soundManager.PlaySfx(clickMoney);
+            SoundManager.PlaySfx(clickMoney);
             // Stops the pulse tween so the scale-down is not fought by the loop.
             paper.transform.DOKill();
 

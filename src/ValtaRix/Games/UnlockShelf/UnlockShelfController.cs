@@ -1,8 +1,7 @@
 using System.Collections;
-using ValtaRix.Common;
-using ValtaRix.Inerfaces;
 using UnityEngine;
 using Zenject;
+using DG.Tweening;
 using Store;
 using ChooseCharacter.Shelf;
 

@@ -116,8 +116,8 @@ namespace ValtaRix.Modules.Popup.Popups.Settings
 
             // Exactly one credits block is active: aspect ratios up to 4:3 get the 4x3 layout,
             // anything wider gets the 16x9 one.
-            _authors4x3.gameObject.SetActive(DeviceInfo.DeviceAspectRatio <= DeviceAspectRatio.ratio4x3);
-            _authors16x9.gameObject.SetActive(DeviceInfo.DeviceAspectRatio > DeviceAspectRatio.ratio4x3);
+            _authors4x3.gameObject.SetActive(DeviceInfo.DeviceAspectRatio <= DeviceAspectRatio.ratio_4x3);
+            _authors16x9.gameObject.SetActive(DeviceInfo.DeviceAspectRatio > DeviceAspectRatio.ratio_4x3);
         }
 
         /// <summary>

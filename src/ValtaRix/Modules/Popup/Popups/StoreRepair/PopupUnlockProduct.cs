@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ValtaRix.Games.ChooseCharacter;
-using ValtaRix.Games.ChooseCharacter.Shelf;
+using ChooseCharacter.Shelf;
 using UnityEngine;
 using Zenject;
 using DG.Tweening;
-using ValtaRix.Controllers;
-using CG.Sound;
 using Shopping.Products;
 
 namespace ValtaRix.Modules.Popup.Popups.StoreRepair

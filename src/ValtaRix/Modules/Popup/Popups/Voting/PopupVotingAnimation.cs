@@ -3,8 +3,6 @@ namespace ValtaRix.Modules.Popup.Popups.Voting
     using System.Collections.Generic;
     using UnityEngine;
     using DG.Tweening;
-    using ValtaRix.Controllers;
-    using CG.Sound;
     using Zenject;
 
     /// <summary>

@@ -1,0 +1,27 @@
+using System;
+
+namespace Advertisment
+{
+    /// <summary>
+    /// One ad network behind AdvertismentController.
+    /// </summary>
+    public interface IAdBehavior
+    {
+        event Action OnAdvertismentInit;
+        event Action<AdType> OnLoaded;
+        event Action<AdType> OnFailedLoad;
+        event Action<AdType> OnClosed;
+        event Action<AdType> OnFinished;
+        event Action<AdType> OnShowed;
+        event Action<AdType> OnClicked;
+        event OnRewardRecievedDelegate OnRewardRecieved;
+
+        void Init();
+
+        bool IsAvailable(AdType adType);
+
+        bool Show(AdType adType, string tag = "");
+
+        void Hide(AdType adType);
+    }
+}

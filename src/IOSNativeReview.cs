@@ -1,0 +1,10 @@
+/// <summary>
+/// iOS in-app review prompt; false where there is none.
+/// </summary>
+public class IOSNativeReview
+{
+    public bool RequestReview()
+    {
+        return UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer && UnityEngine.iOS.Device.RequestStoreReview();
+    }
+}

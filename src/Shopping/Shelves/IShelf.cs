@@ -1,0 +1,9 @@
+namespace Shopping.Shelves
+{
+    /// <summary>
+    /// Marks a shelf of the shop row.
+    /// </summary>
+    public interface IShelf
+    {
+    }
+}

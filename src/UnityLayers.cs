@@ -1,0 +1,8 @@
+/// <summary>
+/// Layer numbers of the project's layers (the popup camera draws only the Popup layer).
+/// </summary>
+public enum UnityLayers
+{
+    Default = 0,
+    Popup = 8
+}

@@ -1,0 +1,103 @@
+// Stand-in for Unity's UnityEngine.Input (fed by the host or a test through the stand-in-only Set* methods;
+// Down/Up edges are computed per frame by EngineLoop), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Home = 278, End = 279,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public static class Input
+    {
+        static Vector3 s_Mouse;
+        static readonly bool[] s_Held = new bool[3], s_Pressed = new bool[3], s_Released = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
+        static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeyPressed = new HashSet<KeyCode>(), s_KeyReleased = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_KeyDown = new HashSet<KeyCode>(), s_KeyUp = new HashSet<KeyCode>();
+        static Touch[] s_Touches = new Touch[0];
+
+        public static Vector3 mousePosition => s_Mouse;
+        public static bool GetMouseButton(int button) => s_Held[button];
+        public static bool GetMouseButtonDown(int button) => s_Down[button];
+        public static bool GetMouseButtonUp(int button) => s_Up[button];
+        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => s_KeyDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => s_KeyUp.Contains(key);
+        public static int touchCount => s_Touches.Length;
+        public static Touch[] touches => s_Touches.ToArray();
+        public static Touch GetTouch(int index) => s_Touches[index];
+
+        /// <summary>Stand-in only: the pointer position in screen pixels.</summary>
+        public static void SetMousePosition(Vector3 position) { s_Mouse = position; }
+        /// <summary>Stand-in only: press/release; a press and release before the next frame both show in it.</summary>
+        public static void SetMouseButton(int button, bool down)
+        {
+            if (down && !s_Held[button]) s_Pressed[button] = true;
+            if (!down && s_Held[button]) s_Released[button] = true;
+            s_Held[button] = down;
+        }
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (down && s_Keys.Add(key)) s_KeyPressed.Add(key);
+            if (!down && s_Keys.Remove(key)) s_KeyReleased.Add(key);
+        }
+        /// <summary>Stand-in only: the touches seen from the next frame on (phases as given).</summary>
+        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
+
+        internal static void BeginFrame()
+        {
+            for (int i = 0; i < 3; i++) { s_Down[i] = s_Pressed[i]; s_Up[i] = s_Released[i]; s_Pressed[i] = s_Released[i] = false; }
+            s_KeyDown = new HashSet<KeyCode>(s_KeyPressed); s_KeyUp = new HashSet<KeyCode>(s_KeyReleased);
+            s_KeyPressed.Clear(); s_KeyReleased.Clear();
+        }
+
+        internal static void Reset()
+        {
+            s_Mouse = Vector3.zero;
+            for (int i = 0; i < 3; i++) s_Held[i] = s_Pressed[i] = s_Released[i] = s_Down[i] = s_Up[i] = false;
+            s_Keys.Clear(); s_KeyPressed.Clear(); s_KeyReleased.Clear(); s_KeyDown.Clear(); s_KeyUp.Clear();
+            s_Touches = new Touch[0];
+        }
+    }
+
+    public enum TouchScreenKeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
+
+    /// <summary>The on-screen keyboard: Open returns an object whose text/active/status a test sets.</summary>
+    public class TouchScreenKeyboard
+    {
+        public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
+        public string text { get; set; }
+        public bool active { get; set; }
+        public Status status { get; set; }
+        public bool wasCanceled => status == Status.Canceled;
+        public bool done => status == Status.Done;
+        public static bool visible => Last != null && Last.active;
+        /// <summary>Stand-in only: the keyboard opened last.</summary>
+        public static TouchScreenKeyboard Last { get; private set; }
+        internal static void Reset() => Last = null;
+
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true,
+            bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "", int characterLimit = 0) =>
+            Last = new TouchScreenKeyboard { text = text, active = true, status = Status.Visible };
+    }
+}

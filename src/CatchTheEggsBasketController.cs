@@ -55,8 +55,8 @@ public class CatchTheEggsBasketController : MonoBehaviour
 
 		egg.transform.SetParent(chosenParent);
 
-		// This duration uses the basket's own position, not the egg's.
-		var duration = transform.localPosition.magnitude / 8f;
+		// The turn ends as the egg lands: its distance to the pivot at the move's 8 units per second.
+		var duration = egg.transform.localPosition.magnitude / 8f;
 		
 		egg.transform.DOLocalRotate(Vector3.zero, duration).SetEase(Ease.InOutSine);
 		// Moves at 8 units per second. EggCatchInProgress stays true until the landing, which

@@ -34,6 +34,8 @@ public class PopupScreenWindow : AbstractPopupScreen
     {
         if (_isShowSound) _soundManager.PlaySfx("ui_popupHide");
 
+        // A show still running is stopped, so it cannot grow the window back during the hide.
+        _window.DOKill();
         _window.DOScale(Vector3.zero, HideTime).SetEase(Ease.InBack).OnComplete(() => callback?.Invoke());
     }
 }

@@ -62,8 +62,7 @@ public class TransitionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks a parent and a palette index different from the last ones; with a count of 1 where the
-    /// last index is 0, the loop never ends.
+    /// Picks a parent and a palette index different from the last ones (when there are two or more).
     /// </summary>
     void CheckRandom()
     {
@@ -72,7 +71,7 @@ public class TransitionController : MonoBehaviour
 
         int newRnd = 0;
         // Starting at 0 forces a reroll when the last index was 0; otherwise 0 is taken at once.
-        while (lastRnd == newRnd)
+        while (lastRnd == newRnd && maxRnd > 1)
         {
             newRnd = Random.Range(0, maxRnd);
         }
@@ -84,7 +83,7 @@ public class TransitionController : MonoBehaviour
         lastRnd = PlayerPrefs.GetInt("CarPalleteIndex");
 
         newRnd = 0;
-        while (lastRnd == newRnd)
+        while (lastRnd == newRnd && maxRnd > 1)
         {
             newRnd = Random.Range(0, maxRnd);
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject: components (AddComponent honours [RequireComponent]),
-// GetComponent(s)/InChildren/InParent, SetActive with activeSelf/activeInHierarchy, layer, tag, Find.
+// GetComponent(s)/InChildren/InParent, SetActive with activeSelf/activeInHierarchy, layer, tag, Find, SendMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,20 @@ namespace UnityEngine
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
         public SceneManagement.Scene scene => new SceneManagement.Scene(m_Transform.root.m_GameObject.m_Scene);
         public bool CompareTag(string t) => tag == t;
+
+        /// <summary>Calls the method on every MonoBehaviour of this object (with the value when it takes one).</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            foreach (var mb in m_Components.OfType<MonoBehaviour>().Where(Live).ToArray())
+            {
+                var m = EngineLoop.FindMethod(mb.GetType(), methodName, 1) ?? EngineLoop.FindMethod(mb.GetType(), methodName, 0);
+                if (m == null) continue;
+                received = true;
+                EngineLoop.Invoke(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
 
         public void SetActive(bool value)
         {
@@ -102,4 +116,6 @@ namespace UnityEngine
             return EngineLoop.LiveObjects(false).FirstOrDefault(g => g.name == name);
         }
     }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit's UI input (tk2dUIManager, tk2dUICamera, tk2dUIItem, tk2dUIDragItem,
 // tk2dUIScrollableArea, tk2dUIProgressBar). Input really works: each frame the manager reads the
 // engine's pointer (touch 0, else the left mouse button), raycasts from the UI camera(s) against the
-// items' colliders and sends press/release/click to the tk2dUIItem under the pointer.
+// items' colliders and sends press/release/click to the tk2dUIItem under the pointer (a click
+// also sends SendMessageOnClickMethodName to sendMessageTarget, as wired in the inspector).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -223,6 +224,10 @@ public class tk2dUIItem : MonoBehaviour
     public event Action<tk2dUIItem> OnClickUIItem;
     public event Action<tk2dUIItem> OnReleaseUIItem;
 
+    /// <summary>Inspector wiring: on a click SendMessageOnClickMethodName is sent to this object.</summary>
+    public GameObject sendMessageTarget = null;
+    public string SendMessageOnClickMethodName = "";
+
     bool _isPressed;
 
     public bool IsPressed { get { return _isPressed; } }
@@ -261,6 +266,8 @@ public class tk2dUIItem : MonoBehaviour
         {
             if (OnClick != null) OnClick();
             if (OnClickUIItem != null) OnClickUIItem(this);
+            if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0)
+                sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.RequireReceiver);
         }
         if (OnRelease != null) OnRelease();
         if (OnReleaseUIItem != null) OnReleaseUIItem(this);

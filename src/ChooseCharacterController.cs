@@ -319,6 +319,8 @@ public class ChooseCharacterController : MonoBehaviour
         // The state is saved before the walk-out animation, so quitting mid-animation still counts
         // the character as gone.
         charConfig.State = CycleCharacterConfigState.PaidMoveOutFromStore;
+        // Gone from the store: no longer chosen, unlocked or moved with the others.
+        _charactersOnScene.Remove(character);
         
         if (_cycleHolder.CurrentGameplayCycleComplete)
             _currentCycle.ShouldUnlockSomething = true;

@@ -87,7 +87,8 @@ public class CustomEggSticker : AbstractDragAndDropItem<int, CustomEggEggControl
 			if(!findTarget)
 				return;
 			
-			var raycast = Physics.SphereCastAll(raycastPoint.position, _spherecastRadius, Vector3.forward).ToList();
+			// The sticker's own collider, under it when it sits on the egg, doesn't count.
+			var raycast = Physics.SphereCastAll(raycastPoint.position, _spherecastRadius, Vector3.forward).Where(obj => obj.collider != Collider).ToList();
 			var egg = raycast.Select(obj => obj.collider.GetComponentInParent<CustomEggEggController>()).Where(obj2 => obj2 != null).ToList();
 			if(findTarget && egg.IsNullOrEmpty())
 				findTarget = false;

@@ -59,6 +59,7 @@ public class NumericParentalControl : IParentalControl
         
         if (Compare())
         {
+            _userSequence.Clear();
             OnParentalControlResult.Invoke(true);
         }
         else

@@ -80,9 +80,8 @@ public class PopupBuyFullVersion : PopupScreenWindow
                 callback();
             }
 
-            // DeclineBuy runs only for the CharacterBuy purpose, since only that one needs a
-            // character on scene.
-            if (!_purchaseSuccess && _purpose == PopupPuppose.CharacterBuy)
+            // DeclineBuy runs for the two character purposes, which have a character on scene.
+            if (!_purchaseSuccess && (_purpose == PopupPuppose.CharacterBuy || _purpose == PopupPuppose.CharacterBuyAndReward))
             {
                 _characterOnScene.DeclineBuy();
             }

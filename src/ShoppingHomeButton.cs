@@ -19,18 +19,18 @@ public class ShoppingHomeButton : LevelChangerButton
         _advertismentController.OnClosed += OnAdvertismentClose;
 
         var purchased = _inappDictionary.IsAnyPurchased();
+        var adShown = false;
 
         if (!purchased)
         {        
             if (_advertismentController.IsAvailable(Advertisment.AdType.Interstitial))
             {
-                _advertismentController.Show(Advertisment.AdType.Interstitial);
+                adShown = _advertismentController.Show(Advertisment.AdType.Interstitial);
             }
         }
         
-        // LoadLevel runs at once whether or not an ad was shown, and the close handler can run it
-        // again.
-        LoadLevel();
+        // Without an ad the level loads at once; after an ad the close handler loads it.
+        if (!adShown) LoadLevel();
 
         // Disabling the collider blocks repeated taps while the level change is under way.
         Collider.enabled = false;

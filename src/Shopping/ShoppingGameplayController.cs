@@ -299,7 +299,7 @@ namespace Shopping
             // speed together.
             _updateSpeedTweener = DOTween.To(() => _currentMoveSpeedTimeScaleCached, (resultMoveSpeedCoef) =>
             {
-                _movementTweener.timeScale = resultMoveSpeedCoef;
+                if (_movementTweener != null) _movementTweener.timeScale = resultMoveSpeedCoef;
 
                 _character.CharacterAnimationController.UpdateWalkSpeed(_moveSpeed * resultMoveSpeedCoef);
             }, _currentMoveSpeedTimeScale, 0.5f).SetEase(Ease.InOutQuad).OnComplete(() =>

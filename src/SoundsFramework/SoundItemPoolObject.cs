@@ -159,7 +159,7 @@ namespace SoundsFramework
             if ((keyType == SoundKeyType.key && key == SoundKey)
                 || (keyType == SoundKeyType.tag && key == SoundTag))
             {
-                DOTween.To(() => volume, SetVolume, volume, time);
+                DOTween.To(() => _volume > 0 ? _audioSource.volume / _volume : 0, SetVolume, volume, time);
             }
         }
     }

@@ -216,7 +216,7 @@ namespace DG.Tweening
         internal Sequence Insert(float at, Tween t)
         {
             if (t == null || !t.active || t.sequenceParent != null || t == this) return this;
-            if (t.isSpeedBased && !t.startupDone) t.SafeStartup();
+            t.isSpeedBased = false; // as in DOTween: speed based has no effect on a tween nested in a Sequence
             t.sequenceParent = this;
             t.isPlaying = true;
             _items.Add(new Item { at = at, tween = t });

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 3D physics queries: Collider/BoxCollider/SphereCollider world bounds, Rigidbody (state
 // only), Physics.Raycast/RaycastAll/SphereCastAll (sorted by distance, layer masks, active enabled colliders
-// only) and trigger enter/exit each frame between overlapping colliders where one is a trigger
+// only; as in Unity, rays skip colliders they start inside, sphere casts keep those they start in) and trigger
+// enter/exit each frame between overlapping colliders where one is a trigger
 // (OnTriggerEnter/OnTriggerExit(Collider) on the behaviours of both objects).
 using System.Collections.Generic;
 using System.Linq;
@@ -82,7 +83,7 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             foreach (var c in Colliders(layerMask))
-                if (Hit(c, ray, out float d) && d <= maxDistance)
+                if (Hit(c, ray, out float d) && d > 0f && d <= maxDistance)
                     hits.Add(new RaycastHit { m_Collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
             return hits.OrderBy(h => h.distance).ToArray();
         }

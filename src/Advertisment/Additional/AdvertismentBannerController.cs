@@ -45,6 +45,7 @@ namespace Advertisment.Additional
                 if (_advertismentController.IsAvailable(_bannerType))
                 {
                     AdvertismentController.DebugMessage($"AdvertismentBannerController already loaded");
+                    _bannerLoaded = true;
                     ShowBanners();
                 }
             }

@@ -40,7 +40,8 @@ namespace ChooseCharacter.Panel
 
         public void Unlock()
         {
-            _items.ForEach(obj => obj.SetColliderState(true));
+            // Each item takes back the click state its character's state allows.
+            _items.ForEach(obj => obj.Reinit());
         }
     }
 }

@@ -201,7 +201,7 @@ namespace ChooseCharacter.Shelf
             Sequence unlockSequence = DOTween.Sequence();
             if (IsNotLastImage)
             {
-                // Speed based, so 0.3 is units per second, not duration.
+                // SetSpeedBased has no effect inside a Sequence, so 0.3 is the duration.
                 unlockSequence.Append(unlockerTool.DOLocalMoveY(offsetPosition, 0.3f).SetEase(Ease.InOutQuad)
                     .SetSpeedBased().SetRelative());
             }
@@ -224,8 +224,7 @@ namespace ChooseCharacter.Shelf
                 .SetRelative());
             if (IsNotLastImage)
             {
-                // The move back uses a 0.3 s duration, not speed, so return time differs from the
-                // way out.
+                // The move back takes 0.3 s, like the way out.
                 returnSequence.Append(unlockerTool.DOLocalMoveY(-offsetPosition, 0.3f).SetEase(Ease.InOutQuad)
                     .SetRelative());
             }

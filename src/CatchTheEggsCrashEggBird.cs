@@ -16,7 +16,7 @@ public class CatchTheEggsCrashEggBird : MonoBehaviour
 		    transform.position.z
 	    );
 
-        transform.rotation = Quaternion.LookRotation(destincation, Vector3.up); // поворачиваем в сторону тачки назначения
+        transform.rotation = Quaternion.LookRotation(destincation - transform.position, Vector3.up); // поворачиваем в сторону тачки назначения
 
         // Moves at a constant 15 units per second, so the flight time depends on the distance.
         transform.DOMove(destincation, 15).SetSpeedBased().SetEase(Ease.Linear).OnComplete(() => Destroy(gameObject));

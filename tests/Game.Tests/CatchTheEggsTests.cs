@@ -13,7 +13,8 @@ public class CatchTheEggsTests : EngineTest
     private static CatchTheEggsCharacterController _character;
     private static tk2dUIProgressBar _bar;
     private static TMPro.TextMeshPro _counter;
-    private static Vector3 _leftButton, _rightButton;
+
+    private static readonly Vector3 LeftButton = new Vector3(-7, -4, 0), RightButton = new Vector3(7, -4, 0);
 
     internal static Transform At(GameObject parent, string name, float x, float y, float z = 0)
     {
@@ -40,7 +41,7 @@ public class CatchTheEggsTests : EngineTest
     }
 
     /// <summary>The throwable egg prefab for every egg id and the EasterGame scene (after GameHost.Launch).</summary>
-    internal static void Register()
+    internal static void Register(bool bird = false)
     {
         CatchTheEggsEggController egg;
         using (Prefabs.Building())
@@ -54,7 +55,7 @@ public class CatchTheEggsTests : EngineTest
             go.AddComponent<tk2dSprite>();
             go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.6f, 1);
             egg = go.AddComponent<CatchTheEggsEggController>().Set("_crushParticles", particles.GetComponent<ParticleSystem>())
-                .Set("_crushEffects", new List<Transform> { omelette.transform });
+                .Set("_crushEffects", new List<Transform> { bird ? new GameObject("Bird").AddComponent<CatchTheEggsCrashEggBird>().transform : omelette.transform });
             GameObject win = new GameObject("PopupWin");
             win.AddComponent<PopupWin>().Set("miuAnimation", win.AddComponent<tk2dSpriteAnimator>());
             Resources.Register("Popups/PopupWin", win);
@@ -78,14 +79,8 @@ public class CatchTheEggsTests : EngineTest
             _character = cat.AddComponent<CatchTheEggsCharacterController>().Set("_basketController", basket).Set("_animator", cat.AddComponent<Animator>());
             _shelves = new List<CatchTheEggsShelf> { Shelf(root, -1), Shelf(root, 1) };
 
-            foreach (CatchTheEggsMovementButtonDirection direction in new[] { CatchTheEggsMovementButtonDirection.Left, CatchTheEggsMovementButtonDirection.Right })
-            {
-                GameObject button = root.Child(direction + "Button");
-                button.transform.position = new Vector3(direction == CatchTheEggsMovementButtonDirection.Left ? -7 : 7, -4, 0);
-                button.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", direction);
-            }
-            _leftButton = new Vector3(-7, -4, 0);
-            _rightButton = new Vector3(7, -4, 0);
+            At(root, "LeftButton", LeftButton.x, LeftButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Left);
+            At(root, "RightButton", RightButton.x, RightButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Right);
 
             _bar = root.Child("ProgressBar").AddComponent<tk2dUIProgressBar>();
             _counter = root.Child("Counter").AddComponent<TMPro.TextMeshPro>();
@@ -106,10 +101,10 @@ public class CatchTheEggsTests : EngineTest
             .Set("_eggThrowPath", new List<Transform> { At(go, "Path0", side * 3, 1), At(go, "Path1", side * 2, -1), At(go, "Path2", side * 2, -6) });
     }
 
-    private static void Start()
+    private static void Start(bool bird = false)
     {
         GameHost.Launch();
-        Register();
+        Register(bird);
         LoadLevel(LevelId.EasterGame);
         EngineLoop.Frame();
     }
@@ -117,14 +112,14 @@ public class CatchTheEggsTests : EngineTest
     private static bool BasketOnLeft => _character.transform.localScale.x > 0;
 
     /// <summary>Waits for the next throw and taps the button that turns the basket toward (or away from) it.</summary>
-    private static CatchTheEggsShelf NextThrow(bool catchIt)
+    private static void NextThrow(bool catchIt)
     {
         Assert.True(EngineLoop.RunUntil(() => _shelves.Any(s => s.ThrowAnimationInProgress), 5f), "no egg thrown");
         CatchTheEggsShelf shelf = _shelves.First(s => s.ThrowAnimationInProgress);
         bool left = (shelf == _shelves[0]) == catchIt;
-        Tap(_camera, left ? _leftButton : _rightButton);
+        // A turn is ignored while a caught egg still slides into the basket: the player taps again.
+        for (int i = 0; i < 10 && BasketOnLeft != left; i++) Tap(_camera, left ? LeftButton : RightButton);
         Assert.Equal(left, BasketOnLeft);
-        return shelf;
     }
 
     [Fact]
@@ -189,9 +184,26 @@ public class CatchTheEggsTests : EngineTest
         Assert.Equal(stopped, flying.position);
         Assert.DoesNotContain(_shelves, s => s.ThrowAnimationInProgress);
         Assert.Null(Object.FindObjectOfType<CatchTheEggCrashOmhlete>());
+        Assert.Equal(0f, _character.GetComponent<Animator>().speed);
 
         popups.ClosePopup();
+        Assert.True(EngineLoop.RunUntil(() => _character.GetComponent<Animator>().speed == 1f, 1f));
         Assert.True(EngineLoop.RunUntil(() => flying == null || flying.GetComponentInParent<CatchTheEggsBasketController>() != null, 3f), "the egg stays in the air");
         Assert.True(EngineLoop.RunUntil(() => _shelves.Any(s => s.ThrowAnimationInProgress), 3f), "throwing did not resume");
+    }
+
+    [Fact]
+    public void ABrokenEggsBirdFliesOffFacingWhereItGoes()
+    {
+        Start(bird: true);
+        NextThrow(false);
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CatchTheEggsCrashEggBird>() != null, 3f), "no bird");
+        Transform bird = Object.FindObjectOfType<CatchTheEggsCrashEggBird>().transform;
+        EngineLoop.Frame();
+        Vector3 from = bird.position;
+        EngineLoop.Frame();
+        Assert.True(bird.position.y > from.y);
+        Assert.InRange(Vector3.Angle(bird.position - from, bird.forward), 0f, 1f);
+        Assert.True(EngineLoop.RunUntil(() => bird == null, 3f), "the bird stays");
     }
 }

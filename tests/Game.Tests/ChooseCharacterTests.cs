@@ -91,8 +91,8 @@ public class ChooseCharacterTests : EngineTest
 
         // InApp cat: BuyFullVersion to buy; declining walks it out through the door.
         GameplayCharacterController sazhik = Cat(CharacterID.Sazhik);
+        TapShelfButton(ShelfOf(sazhik));
         ChooseCharacterShelf sazhikShelf = ShelfOf(sazhik);
-        TapShelfButton(sazhikShelf);
         popup = Find<PopupBuyFullVersion>();
         Assert.Equal(PopupPuppose.CharacterBuy, Field<PopupPuppose>(popup, "_purpose"));
         Assert.True(On(popup, "FormBuy"));
@@ -314,9 +314,10 @@ public class ChooseCharacterTests : EngineTest
         return Mathf.Clamp01((x - _scroll.VisibleAreaLength / 2) / (_scroll.ContentLength - _scroll.VisibleAreaLength));
     }
 
-    /// <summary>Swipes the shelf into view and taps its choose button.</summary>
+    /// <summary>Waits for no cat walking (a walking cat's button is off), swipes the shelf into view, taps its button.</summary>
     private void TapShelfButton(ChooseCharacterShelf shelf)
     {
+        Assert.True(EngineLoop.RunUntil(() => Cats().All(c => !c.InMoveBetweenShelves), 20f));
         _scroll.Value = Centred(shelf.transform);
         Tap(_camera, Button(shelf).transform.position);
         EngineLoop.RunFrames(3);

@@ -16,23 +16,6 @@ public class CatchTheEggsTests : EngineTest
 
     private static readonly Vector3 LeftButton = new Vector3(-7, -4, 0), RightButton = new Vector3(7, -4, 0);
 
-    internal static Transform At(GameObject parent, string name, float x, float y, float z = 0)
-    {
-        Transform t = parent.Child(name).transform;
-        t.position = new Vector3(x, y, z);
-        return t;
-    }
-
-    internal static Camera UiCamera()
-    {
-        GameObject go = new GameObject("UICamera");
-        go.transform.position = new Vector3(0, 0, -500);
-        Camera camera = go.AddComponent<Camera>();
-        go.AddComponent<tk2dCamera>();
-        go.AddComponent<tk2dUICamera>();
-        return camera;
-    }
-
     internal static void Bind(GameObject go, string id, params Component[] components)
     {
         ZenjectBinding binding = go.AddComponent<ZenjectBinding>();
@@ -65,7 +48,7 @@ public class CatchTheEggsTests : EngineTest
         SceneManager.RegisterScene(LevelId.EasterGame.ToString(), () =>
         {
             GameHost.SceneContext();
-            _camera = UiCamera();
+            _camera = Minigame.UiCamera();
             GameObject root = new GameObject("CatchTheEggs");
             GameObject cat = root.Child("Character");
             cat.transform.position = new Vector3(0, -3, 0);
@@ -75,12 +58,12 @@ public class CatchTheEggsTests : EngineTest
             trigger.isTrigger = true;
             trigger.size = new Vector3(2, 1.5f, 20);
             CatchTheEggsBasketController basket = basketGo.AddComponent<CatchTheEggsBasketController>()
-                .Set("_eggsPivots", Enumerable.Range(0, 3).Select(i => At(basketGo, "Pivot" + i, -2.4f + i * 0.4f, -3)).ToList());
+                .Set("_eggsPivots", Enumerable.Range(0, 3).Select(i => Minigame.At(basketGo, "Pivot" + i, -2.4f + i * 0.4f, -3)).ToList());
             _character = cat.AddComponent<CatchTheEggsCharacterController>().Set("_basketController", basket).Set("_animator", cat.AddComponent<Animator>());
             _shelves = new List<CatchTheEggsShelf> { Shelf(root, -1), Shelf(root, 1) };
 
-            At(root, "LeftButton", LeftButton.x, LeftButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Left);
-            At(root, "RightButton", RightButton.x, RightButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Right);
+            Minigame.At(root, "LeftButton", LeftButton.x, LeftButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Left);
+            Minigame.At(root, "RightButton", RightButton.x, RightButton.y).gameObject.AddComponent<CatchTheEggsLeftMovementButton>().Set("_direction", CatchTheEggsMovementButtonDirection.Right);
 
             _bar = root.Child("ProgressBar").AddComponent<tk2dUIProgressBar>();
             _counter = root.Child("Counter").AddComponent<TMPro.TextMeshPro>();
@@ -96,9 +79,9 @@ public class CatchTheEggsTests : EngineTest
     {
         GameObject go = root.Child(side < 0 ? "LeftShelf" : "RightShelf");
         return go.AddComponent<CatchTheEggsShelf>().Set("_charAnimator", go.AddComponent<Animator>())
-            .Set("_eggsPivots", Enumerable.Range(0, 5).Select(i => At(go, "Pivot" + i, side * (5.5f + i * 0.5f), 3)).ToList())
-            .Set("_eggHandPivot", At(go, "Hand", side * 4, 2))
-            .Set("_eggThrowPath", new List<Transform> { At(go, "Path0", side * 3, 1), At(go, "Path1", side * 2, -1), At(go, "Path2", side * 2, -6) });
+            .Set("_eggsPivots", Enumerable.Range(0, 5).Select(i => Minigame.At(go, "Pivot" + i, side * (5.5f + i * 0.5f), 3)).ToList())
+            .Set("_eggHandPivot", Minigame.At(go, "Hand", side * 4, 2))
+            .Set("_eggThrowPath", new List<Transform> { Minigame.At(go, "Path0", side * 3, 1), Minigame.At(go, "Path1", side * 2, -1), Minigame.At(go, "Path2", side * 2, -6) });
     }
 
     private static void Start(bool bird = false)

@@ -48,23 +48,23 @@ public class CustomEggTests : EngineTest
         SceneManager.RegisterScene(LevelId.EasterEggCustom.ToString(), () =>
         {
             GameHost.SceneContext();
-            _camera = CatchTheEggsTests.UiCamera();
+            _camera = Minigame.UiCamera();
             GameObject root = new GameObject("CustomEgg");
-            CustomEggSceneController controller = root.AddComponent<CustomEggSceneController>().Set("_eggPivot", CatchTheEggsTests.At(root, "EggPivot", 0, 0));
+            CustomEggSceneController controller = root.AddComponent<CustomEggSceneController>().Set("_eggPivot", Minigame.At(root, "EggPivot", 0, 0));
             GameObject panel = root.Child("Stickers");
             panel.transform.position = new Vector3(6, 0, -1);
-            _free = Sticker(CatchTheEggsTests.At(panel, "Sticker1", 6, 2, -1).gameObject, EasterEggStickerID.Sticker_01, false);
-            _paid = Sticker(CatchTheEggsTests.At(panel, "Sticker2", 6, -1, -1).gameObject, EasterEggStickerID.Sticker_02, true);
-            _paidLock = CatchTheEggsTests.At(panel, "Lock", 6.5f, -1.5f, -2).gameObject;
+            _free = Sticker(Minigame.At(panel, "Sticker1", 6, 2, -1).gameObject, EasterEggStickerID.Sticker_01, false);
+            _paid = Sticker(Minigame.At(panel, "Sticker2", 6, -1, -1).gameObject, EasterEggStickerID.Sticker_02, true);
+            _paidLock = Minigame.At(panel, "Lock", 6.5f, -1.5f, -2).gameObject;
             _paidLock.AddComponent<FreeVersionElement>();
-            CatchTheEggsTests.At(root, "Save", -7, -4).gameObject.AddComponent<CustomEggSaveConfigButton>().Set("_levelId", LevelId.ChooseCharacter);
+            Minigame.At(root, "Save", -7, -4).gameObject.AddComponent<CustomEggSaveConfigButton>().Set("_levelId", LevelId.ChooseCharacter);
             CatchTheEggsTests.Bind(root, null, controller);
         });
         SceneManager.RegisterScene(LevelId.ChooseCharacter.ToString(), () =>
         {
             GameHost.SceneContext();
             GameObject shelf = new GameObject("EasterShelf");
-            _shelfPivots = Enumerable.Range(0, 3).Select(i => CatchTheEggsTests.At(shelf, "Pivot" + i, i * 2, 0)).ToList();
+            _shelfPivots = Enumerable.Range(0, 3).Select(i => Minigame.At(shelf, "Pivot" + i, i * 2, 0)).ToList();
             shelf.AddComponent<EasterShelf>().Set("_eggsPivots", _shelfPivots);
         });
     }

@@ -49,12 +49,12 @@ public class CustomTreeTests : EngineTest
         GameObject tree = layout.Child("Tree");
         tree.transform.position = new Vector3(-3, 0, 0);
         tree.AddComponent<BoxCollider>().size = new Vector3(5, 8, 1);
-        _garlandWps = Enumerable.Range(0, 4).Select(i => CatchTheEggsTests.At(tree, "GarlandWp" + i, -3, 2 - i * 1.5f, -1)).ToList();
+        _garlandWps = Enumerable.Range(0, 4).Select(i => Minigame.At(tree, "GarlandWp" + i, -3, 2 - i * 1.5f, -1)).ToList();
         CustomTree customTree = tree.AddComponent<CustomTree>().Set("garalndsWp", _garlandWps);
         GameObject cupboard = layout.Child("CupBoard");
         cupboard.transform.position = new Vector3(5, 0, 0);
         cupboard.AddComponent<BoxCollider>().size = new Vector3(4, 8, 1);
-        _homes = Enumerable.Range(0, 5).Select(i => CatchTheEggsTests.At(cupboard, "Home" + i, 4, 3 - i * 1.5f, -1)).ToList();
+        _homes = Enumerable.Range(0, 5).Select(i => Minigame.At(cupboard, "Home" + i, 4, 3 - i * 1.5f, -1)).ToList();
         CustomCupBoard customCupBoard = cupboard.AddComponent<CustomCupBoard>();
         customCupBoard.homeWps = _homes;
         _lock = layout.Child("LockPanel");
@@ -73,11 +73,11 @@ public class CustomTreeTests : EngineTest
         SceneManager.RegisterScene(LevelId.CustomTree.ToString(), () =>
         {
             GameHost.SceneContext();
-            _camera = CatchTheEggsTests.UiCamera();
+            _camera = Minigame.UiCamera();
             GameObject root = new GameObject("CustomTree");
             GameObject size1 = Layout(root, "Size1", toys), size2 = Layout(root, "Size2", toys);
             _tree = size2.transform.Find("Tree");
-            CustomTreeSaveButton save = CatchTheEggsTests.At(root, "Save", -7, -4).gameObject.AddComponent<CustomTreeSaveButton>().Set("_levelId", LevelId.MainMenu);
+            CustomTreeSaveButton save = Minigame.At(root, "Save", -7, -4).gameObject.AddComponent<CustomTreeSaveButton>().Set("_levelId", LevelId.MainMenu);
             root.AddComponent<CustomTreeSelectSizeObject>().Set("size1", size1).Set("size2", size2).Set("button", save);
         });
     }

@@ -24,8 +24,8 @@ public class UselessPlayerWatcher : MonoBehaviour
 
 	private void Update()
 	{
-		// Checked every frame, so once past the threshold the report repeats each frame. For
-		// example, 1860 / 60 = 31, which is over 30.
+		// Checked every frame; the reporter sends the report only once. For example,
+		// 1860 / 60 = 31, which is over 30.
 		if(_timeCounterService.TotalSessionTimer/60 >30)
 			_timerCounterReporter.ReportUselessPlayer();
 	}

@@ -23,7 +23,7 @@ public static class Program
 
         LogoLoadMainMenu logo = UnityEngine.Object.FindObjectOfType<LogoLoadMainMenu>();
         tk2dSprite[] logos = logo.GetComponentsInChildren<tk2dSprite>();
-        float nextReport = 0f;
+        float nextReport = 0.5f;
         bool loaded = EngineLoop.RunUntil(() =>
         {
             if (logo != null && Time.time >= nextReport)

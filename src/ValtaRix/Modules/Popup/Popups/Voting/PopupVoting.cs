@@ -113,7 +113,7 @@ namespace ValtaRix.Modules.Popup.Popups.Voting
         {
             _feedbackController.OpenMailTemplate("support@studio.example",
                 _feedbackController.GetRateFeedbackSubject(),
-                _feedbackController.GetFeedbackBody(string.Empty));
+                _feedbackController.GetFeedbackBody(input.Text));
         }
 
         private void StarPressed(tk2dUIItem item)

@@ -82,9 +82,9 @@ namespace SoundsFramework
 
         private void Stop(float time)
         {
-            // Fades from full to silent over the given time, then stops and returns to the pool;
-            // negative times become zero.
-            DOTween.To(() => 1f, SetVolume, 0, Mathf.Clamp(time, 0f, float.MaxValue))
+            // Fades from the current level to silent over the given time, then stops and returns
+            // to the pool; negative times become zero.
+            DOTween.To(() => _volume > 0 ? _audioSource.volume / _volume : 0, SetVolume, 0, Mathf.Clamp(time, 0f, float.MaxValue))
                 .OnComplete(() =>
                 {
                     _audioSource.Stop();

@@ -137,25 +137,25 @@ public class ChooseCharacterTests : EngineTest
     {
         StartHall(() =>
         {
-            OnlyBread5Locked();
+            OnlyFruit5Locked();
             FirstJustCompleted();
             GameSettings.CompleteShoppingCycles = 2;
         });
-        Assert.True(Resolve<ProductsConfigHolder>().IsUnlocked(CategoryIDs.Bread, 5));
+        Assert.True(Resolve<ProductsConfigHolder>().IsUnlocked(CategoryIDs.Fruit, 5));
         Assert.Equal(1, GameSettings.CompleteGameplayCycles);
         Assert.Equal(CycleCharacterConfigState.Completed, Cycle.CycleCharactersConfig[0].State);
         Assert.Empty(Cats());
         Assert.NotNull(Find<PopupUnlockProduct>());
-        BreadBasketProduct product = Object.FindObjectsOfType<BreadBasketProduct>(true).Single(p => p.ProductIDValue == 5);
-        ChooseCharacterShelf bread = Shelf(CategoryIDs.Bread);
-        Assert.False(Product(bread, 5).gameObject.activeSelf);
+        FruitBasketProduct product = Object.FindObjectsOfType<FruitBasketProduct>(true).Single(p => p.ProductIDValue == 5);
+        ChooseCharacterShelf fruit = Shelf(CategoryIDs.Fruit);
+        Assert.False(Product(fruit, 5).gameObject.activeSelf);
 
         Decline();
         Assert.True(_controller.LockUi.activeSelf);
         Assert.True(EngineLoop.RunUntil(() => !_controller.LockUi.activeSelf, 10f));
-        Assert.Same(bread.newProductPoint, product.transform.parent);
-        Assert.True(Product(bread, 5).gameObject.activeSelf);
-        Assert.Equal(Centred(bread.newProductPoint), _scroll.Value, 2);
+        Assert.Same(fruit.newProductPoint, product.transform.parent);
+        Assert.True(Product(fruit, 5).gameObject.activeSelf);
+        Assert.Equal(Centred(fruit.newProductPoint), _scroll.Value, 2);
         Assert.Null(Find<PopupUnlockProduct>());
 
         // The push request was due: it comes first, Win after it.
@@ -236,9 +236,9 @@ public class ChooseCharacterTests : EngineTest
 
     private static GameplayCycle Cycle => Resolve<CycleCharacterConfigHolder>().CurrentGameplayCycle;
 
-    /// <summary>Only Bread_5 is left locked, so the round's product is known.</summary>
-    private static void OnlyBread5Locked() => Resolve<ProductsConfigHolder>().LockedProducts
-        .Where(p => !(p.Category == CategoryIDs.Bread && p.ProductID == 5)).ToList().ForEach(p => p.IsUnlocked = true);
+    /// <summary>Only Fruit_5 is left locked, so the round's product is known.</summary>
+    private static void OnlyFruit5Locked() => Resolve<ProductsConfigHolder>().LockedProducts
+        .Where(p => !(p.Category == CategoryIDs.Fruit && p.ProductID == 5)).ToList().ForEach(p => p.IsUnlocked = true);
 
     private static void Save() => Resolve<CycleCharacterConfigHolder>().SaveCycle();
 
@@ -414,8 +414,8 @@ public class ChooseCharacterTests : EngineTest
         GameObject effect;
         using (Prefabs.Building()) effect = new GameObject("IceEffect");
         List<ShelfProduct> products = new List<ShelfProduct>();
-        for (int id = 1; id <= 6 && category == CategoryIDs.Bread; id++)
-            products.Add(At(shelf, "Bread_" + id, id - 3, 2).gameObject.AddComponent<ChooseCharacter.Products.BreadProduct>().Set("_productID", (BreadProductsIDs)id));
+        for (int id = 1; id <= 6; id++)
+            products.Add(ProductOf<ShelfProduct>(At(shelf, category + "_" + id, id - 3, 2).gameObject, category, "Product", id));
 
         ChooseCharacterShelf component = shelf.AddComponent<ChooseCharacterShelf>().Set("_category", category)
             .Set("_lockedObj", locked.transform).Set("_lockedButtonCollider", lockButton.gameObject.AddComponent<BoxCollider>())
@@ -456,9 +456,17 @@ public class ChooseCharacterTests : EngineTest
                 sticker.AddComponent<tk2dUIDragItem>();
                 config.StickerPrefab = Touchable<CustomEggSticker>(sticker, 1).Set("_stickerId", config.StickerId).Set("_sprite", sticker.AddComponent<tk2dSprite>());
             }
-            Resolve<GameplayConfig>().Set("_basketProducts", Enumerable.Range(1, 6).Select(id =>
-                (BaseBasketProduct)new GameObject("BreadBasket_" + id).AddComponent<BreadBasketProduct>().Set("_productID", (BreadProductsIDs)id)).ToList());
+            Resolve<GameplayConfig>().Set("_basketProducts", Categories.SelectMany(c => Enumerable.Range(1, 6).Select(id =>
+                ProductOf<BaseBasketProduct>(new GameObject(c + "Basket_" + id), c, "BasketProduct", id))).ToList());
         }
+    }
+
+    /// <summary>The category's own product class (e.g. FruitProduct) with its id enum (FruitProductsIDs).</summary>
+    private static T ProductOf<T>(GameObject go, CategoryIDs category, string suffix, int id) where T : Component
+    {
+        Type type = typeof(T).Assembly.GetType(typeof(T).Namespace + "." + category + suffix);
+        Type ids = typeof(T).Assembly.GetType("Shopping.Products." + category + "ProductsIDs");
+        return ((T)go.AddComponent(type)).Set("_productID", Enum.ToObject(ids, id));
     }
 
     private static GameplayCharacterController BuildCharacter(CharacterID id)

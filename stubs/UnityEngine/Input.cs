@@ -61,8 +61,18 @@ namespace UnityEngine
             if (down && s_Keys.Add(key)) s_KeyPressed.Add(key);
             if (!down && s_Keys.Remove(key)) s_KeyReleased.Add(key);
         }
-        /// <summary>Stand-in only: the touches seen from the next frame on (phases as given).</summary>
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
+        /// <summary>
+        /// Stand-in only: the touches seen from the next frame on (phases as given). As Unity's
+        /// simulateMouseWithTouches (on by default), the first touch is also mouse button 0 at its position.
+        /// </summary>
+        public static void SetTouches(params Touch[] touches)
+        {
+            bool touched = s_Touches.Length > 0;
+            s_Touches = touches ?? new Touch[0];
+            if (s_Touches.Length > 0) s_Mouse = s_Touches[0].position;
+            if (s_Touches.Length > 0 || touched)
+                SetMouseButton(0, s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled);
+        }
 
         internal static void BeginFrame()
         {

@@ -86,20 +86,20 @@ public class SnowFiguresTests : EngineTest
 
     private List<PointsConnectionSet> Sets(Figure figure) => _sets[_figures.IndexOf(figure)];
 
-    /// <summary>Press on the first point, pass over the others and back to the first, release.</summary>
+    /// <summary>A finger on the first point, over the others and back to the first, lifted.</summary>
     private void Draw(PointsConnectionSet set)
     {
         Vector3[] points = set.GetComponentsInChildren<PointsConnectionSegment>(true).Select(p => p.transform.position).ToArray();
-        Input.SetMousePosition(_camera.WorldToScreenPoint(points[0]));
-        Input.SetMouseButton(0, true);
+        Input.SetTouches(new Touch { position = _camera.WorldToScreenPoint(points[0]), phase = TouchPhase.Began });
         EngineLoop.RunFrames(2);
         foreach (Vector3 p in points.Skip(1).Append(points[0]))
         {
-            Input.SetMousePosition(_camera.WorldToScreenPoint(p));
+            Input.SetTouches(new Touch { position = _camera.WorldToScreenPoint(p), phase = TouchPhase.Moved });
             EngineLoop.RunFrames(2);
         }
-        Input.SetMouseButton(0, false);
+        Input.SetTouches(new Touch { position = _camera.WorldToScreenPoint(points[0]), phase = TouchPhase.Ended });
         EngineLoop.RunFrames(2);
+        Input.SetTouches();
     }
 
     private static LevelId Level => Resolve<LevelChanger>().CurrentLevel;

@@ -6,7 +6,7 @@ public class CSVReader : MonoBehaviour
 {
 	public static string[,] SplitCsvGrid(string text)
 	{
-		string[] lines = text.Split("\n"[0]);
+		string[] lines = text.Replace("\r\n", "\n").Split("\n"[0]);
 
 		// finds the max width of row
 		int width = 0;

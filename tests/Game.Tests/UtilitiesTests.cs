@@ -52,6 +52,11 @@ public class UtilitiesTests : EngineTest
         Assert.Equal(new[] { "key", "en", "ru" }, new[] { grid[0, 0], grid[1, 0], grid[2, 0] });
         Assert.Equal(new[] { "hello", "Hi, \"cat\"", "Привет" }, new[] { grid[0, 1], grid[1, 1], grid[2, 1] });
         Assert.Equal(new[] { "bye", "Bye", null }, new[] { grid[0, 2], grid[1, 2], grid[2, 2] });
+
+        // Windows line ends give the same columns as "\n".
+        grid = CSVReader.SplitCsvGrid("id,en\r\ncat,Cat\r\ndog,Dog\r\n");
+        Assert.Equal(2, grid.GetLength(0));
+        Assert.Equal(new[] { "dog", "Dog" }, new[] { grid[0, 2], grid[1, 2] });
     }
 
     [Fact]

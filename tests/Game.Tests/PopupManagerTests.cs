@@ -2,24 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>A window that must agree before it closes; the test gives the answer.</summary>
-public class ConfirmingWindow : PopupScreenWindowWithCloseConfirmation
-{
-    public int Asked;
-    public Action Agree, Refuse;
-
-    public override void AskToClosePopup(Action onSuccess, Action onFailed)
-    {
-        Asked++;
-        Agree = onSuccess;
-        Refuse = onFailed;
-    }
-}
-
-/// <summary>JOB 6: PopupManager shows popups the scene's PopupFactory makes from PopupsConfig, and closes them.</summary>
+/// <summary>JOBS 6 and 34: PopupManager shows popups the scene's PopupFactory makes from PopupsConfig, and closes them.</summary>
 public class PopupManagerTests : EngineTest
 {
     private readonly List<string> _events = new List<string>();
@@ -32,14 +19,24 @@ public class PopupManagerTests : EngineTest
             buy.AddComponent<PopupBuyFullVersion>().Set("_formBuy", buy.Child("FormBuy")).Set("_formReward", buy.Child("FormReward"));
             Resources.Register("Popups/PopupBuyFullVersion", buy);
 
-            // The id whose popup asks before closing (the rate popup) holds a window that asks.
-            Resources.Register("Popups/PopupVoting", new GameObject("Confirming").AddComponent<ConfirmingWindow>().gameObject);
+            GameObject congratulation = new GameObject("Popupcongratulation");
+            GameObject close = congratulation.Child("CloseButton");
+            close.transform.localPosition = new Vector3(2, 1, 1);
+            close.AddComponent<PopupCloseButton>();
+            congratulation.AddComponent<Popupcongratulation>().Set("_closeButton", close.transform);
+            Resources.Register("Popups/Popupcongratulation", congratulation);
         }
     }
 
-    private PopupManager Launch()
+    private PopupManager Launch(Action mainMenu = null)
     {
         GameHost.Launch();
+        if (mainMenu != null)
+            SceneManager.RegisterScene(LevelId.MainMenu.ToString(), () =>
+            {
+                GameHost.SceneContext();
+                mainMenu();
+            });
         LoadLevel(LevelId.MainMenu);
         PopupManager popups = Resolve<PopupManager>();
         popups.OnPopupShow += id => _events.Add("show " + id);
@@ -74,30 +71,26 @@ public class PopupManagerTests : EngineTest
     }
 
     [Fact]
-    public void AWindowWithCloseConfirmationIsAskedOnceAtATimeAndClosesOnlyWhenItAgrees()
+    public void AnOpenButtonShowsItsPopupWhoseCloseButtonGrowsInAndClosesItWhenTapped()
     {
-        PopupManager popups = Launch();
-        popups.ShowPopup(PopupId.BuyFullVersion, null, PopupPuppose.FigureBuy);
-        popups.ShowPopup(PopupId.Vote);
-        ConfirmingWindow window = Object.FindObjectOfType<ConfirmingWindow>();
-        EngineLoop.Run(0.5f);
+        PopupManager popups = Launch(() => new GameObject("CongratulationButton").AddComponent<OpenPopupRate>().Set("_popupType", PopupId.PurchaseCongratulation));
+        Camera camera = popups.PopupCamera.Camera;
+        camera.gameObject.AddComponent<tk2dUICamera>();
+        Object.FindObjectOfType<OpenPopupRate>().SimulateClick();
+        Transform close = Object.FindObjectOfType<PopupCloseButton>().transform;
 
-        popups.ClosePopup(() => _events.Add("callback"));
-        popups.ClosePopup();
-        Assert.Equal(1, window.Asked);
-        window.Refuse();
-        EngineLoop.Run(0.5f);
-        Assert.True(window != null && window.IsShown);
-        Assert.DoesNotContain("close Vote", _events);
-
-        popups.ClosePopup(() => _events.Add("callback"));
-        Assert.Equal(2, window.Asked);
-        window.Agree();
-        EngineLoop.Run(0.5f);
-        Assert.True(window == null);
-        Assert.Equal(new[] { "close Vote", "hide Vote", "callback" }, _events.Skip(2));
+        EngineLoop.Run(1f);
+        Assert.Equal(Vector3.zero, close.localScale);
+        Tap(camera, close.position);
         Assert.True(popups.IsAnyPopupsOpened);
-        Assert.NotNull(Object.FindObjectOfType<PopupBuyFullVersion>());
+
+        EngineLoop.Run(3.2f);
+        Assert.Equal(Vector3.one, close.localScale);
+        Tap(camera, close.position);
+        Assert.False(popups.IsAnyPopupsOpened);
+        EngineLoop.Run(0.5f);
+        Assert.Null(Object.FindObjectOfType<Popupcongratulation>());
+        Assert.Equal(new[] { "show PurchaseCongratulation", "close PurchaseCongratulation", "hide PurchaseCongratulation" }, _events);
     }
 
     [Fact]

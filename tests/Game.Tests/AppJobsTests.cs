@@ -200,7 +200,12 @@ public class AppJobsTests : EngineTest
         EngineLoop.Run(0.6f);
         Assert.Equal(0.5f, belt.volume, 3);
 
-        sounds.StopSound(SoundKeyType.tag, "belt");
+        // A stop with a fade starts from the lowered level, not from full.
+        sounds.StopSound(SoundKeyType.tag, "belt", 1f);
+        EngineLoop.Run(0.1f);
+        Assert.InRange(belt.volume, 0.3f, 0.5f);
+        EngineLoop.Run(1f);
+        Assert.False(sounds.IsPlayed("s_conveer1"));
         sounds.StopSound(SoundKeyType.key, "b_theme1");
         sounds.PlayVoice("v_d_badChoice2");
         EngineLoop.Frame();
@@ -390,15 +395,16 @@ public class AppJobsTests : EngineTest
         Assert.Empty(Application.OpenedURLs);
 
         Click(Find<TextMeshProInput>());
-        TouchScreenKeyboard.Last.text = "Nice game";
+        TouchScreenKeyboard.Last.text = "the cat is stuck";
         EngineLoop.Frame();
-        Assert.Equal("Nice game", GameObject.Find("Text").GetComponent<TextMeshPro>().text);
+        Assert.Equal("the cat is stuck", GameObject.Find("Text").GetComponent<TextMeshPro>().text);
         Assert.False(popup.transform.Find("FeedbackFrame/Input/Placeholder").gameObject.activeSelf);
         Assert.False(popup.transform.Find("FeedbackFrame/SendDisabled").gameObject.activeSelf);
 
         Click(GameObject.Find("SendEnabled").transform);
         EngineLoop.Run(1f);
-        Assert.Single(Application.OpenedURLs, url => url.StartsWith("mailto:support@studio.example?subject="));
+        Assert.Single(Application.OpenedURLs, url => url.StartsWith("mailto:support@studio.example?subject=")
+            && Uri.UnescapeDataString(url).Contains("body=the cat is stuck\n"));
         Assert.False(Resolve<PopupManager>().IsAnyPopupsOpened);
         Assert.True(Resolve<VotePopupRequestChecker>().VoteRequestSuccess);
     }

@@ -415,7 +415,7 @@ public class ChooseCharacterTests : EngineTest
         using (Prefabs.Building()) effect = new GameObject("IceEffect");
         List<ShelfProduct> products = new List<ShelfProduct>();
         for (int id = 1; id <= 6; id++)
-            products.Add(ProductOf<ShelfProduct>(At(shelf, category + "_" + id, id - 3, 2).gameObject, category, "Product", id));
+            products.Add(WithId((ShelfProduct)At(shelf, category + "_" + id, id - 3, 2).gameObject.AddComponent(GameType("ChooseCharacter.Products." + category + "Product")), id));
 
         ChooseCharacterShelf component = shelf.AddComponent<ChooseCharacterShelf>().Set("_category", category)
             .Set("_lockedObj", locked.transform).Set("_lockedButtonCollider", lockButton.gameObject.AddComponent<BoxCollider>())
@@ -457,16 +457,8 @@ public class ChooseCharacterTests : EngineTest
                 config.StickerPrefab = Touchable<CustomEggSticker>(sticker, 1).Set("_stickerId", config.StickerId).Set("_sprite", sticker.AddComponent<tk2dSprite>());
             }
             Resolve<GameplayConfig>().Set("_basketProducts", Categories.SelectMany(c => Enumerable.Range(1, 6).Select(id =>
-                ProductOf<BaseBasketProduct>(new GameObject(c + "Basket_" + id), c, "BasketProduct", id))).ToList());
+                WithId((BaseBasketProduct)new GameObject(c + "Basket_" + id).AddComponent(GameType("Shopping.Products." + c + "BasketProduct")), id))).ToList());
         }
-    }
-
-    /// <summary>The category's own product class (e.g. FruitProduct) with its id enum (FruitProductsIDs).</summary>
-    private static T ProductOf<T>(GameObject go, CategoryIDs category, string suffix, int id) where T : Component
-    {
-        Type type = typeof(T).Assembly.GetType(typeof(T).Namespace + "." + category + suffix);
-        Type ids = typeof(T).Assembly.GetType("Shopping.Products." + category + "ProductsIDs");
-        return ((T)go.AddComponent(type)).Set("_productID", Enum.ToObject(ids, id));
     }
 
     private static GameplayCharacterController BuildCharacter(CharacterID id)

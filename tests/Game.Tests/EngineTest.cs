@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -24,6 +25,16 @@ public abstract class EngineTest : IDisposable
     protected static DiContainer Project => ProjectContext.Instance.Container;
 
     protected static T Resolve<T>() => Project.Resolve<T>();
+
+    protected static Type GameType(string name) => typeof(LevelChanger).Assembly.GetType(name, true);
+
+    /// <summary>Sets a product's serialized id enum (e.g. FruitProductsIDs) from its number.</summary>
+    protected static T WithId<T>(T component, int id) where T : Component
+    {
+        FieldInfo field = component.GetType().GetField("_productID", BindingFlags.Instance | BindingFlags.NonPublic);
+        field.SetValue(component, Enum.ToObject(field.FieldType, id));
+        return component;
+    }
 
     /// <summary>Loads a level through LevelChanger, as the game does, and waits until it has loaded.</summary>
     protected static void LoadLevel(LevelId level)

@@ -29,15 +29,6 @@ public class ShopTests : EngineTest
     private static readonly string[] Free = { "Bread", "Fruit", "Grocery", "Milk", "Sweet", "Toy" };
     private const float ShelfWidth = 6f;
 
-    private static Type GameType(string name) => typeof(BaseProduct).Assembly.GetType(name, true);
-
-    private static T WithId<T>(T component, int id) where T : Component
-    {
-        FieldInfo field = component.GetType().GetField("_productID", BindingFlags.Instance | BindingFlags.NonPublic);
-        field.SetValue(component, Enum.ToObject(field.FieldType, id));
-        return component;
-    }
-
     private static Transform At(GameObject parent, string name, float x, float y, float z = 0f)
     {
         Transform child = parent.Child(name).transform;

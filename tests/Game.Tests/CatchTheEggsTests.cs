@@ -122,11 +122,12 @@ public class CatchTheEggsTests : EngineTest
         Assert.Equal(0f, _bar.Value);
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<CatchTheEggCrashOmhlete>() == null, 2f), "the effect stays");
 
-        // Turned toward it: caught into the basket and counted.
+        // Turned toward it: caught into the basket and counted (an egg from the side it faced may already be in).
+        float before = _bar.Value;
         NextThrow(true);
-        Assert.True(EngineLoop.RunUntil(() => _bar.Value > 0, 3f), "egg not caught");
-        Assert.Equal(0.1f, _bar.Value, 3);
-        Assert.Equal("9", _counter.text);
+        Assert.True(EngineLoop.RunUntil(() => _bar.Value > before, 3f), "egg not caught");
+        Assert.Equal(before + 0.1f, _bar.Value, 3);
+        Assert.Equal((10 - Mathf.RoundToInt(_bar.Value * 10)).ToString(), _counter.text);
         CatchTheEggsEggController inBasket = _character.GetComponentInChildren<CatchTheEggsEggController>();
         Assert.Equal(Vector3.zero, inBasket.transform.localPosition);
         Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, inBasket.transform.localRotation), 1);

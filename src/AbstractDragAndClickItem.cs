@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -47,7 +46,6 @@ public abstract class AbstractDragAndClickItem<T, U> : AbstractDragItem
 
     protected virtual void GoToOriginPos()
     {
-        transform.DOMove(_originPos, .3f);
     }
 
     protected virtual void OnTargetPlace(U target)

@@ -36,16 +36,9 @@ public abstract class AbstractDragAndDropItem<T, U> : AbstractDragItem
     }
 
     /// <summary>
-    /// Places the item on the target under it that accepts its id; false when there is none.
+    /// Places the item on a target under it; false when there is none.
     /// </summary>
-    protected virtual bool FindTarget()
-    {
-        U target = AbstractDragAndDropTarget<T>.FindUnder<U>(transform.position, _id);
-        if (target == null) return false;
-
-        OnTargetPlace(target);
-        return true;
-    }
+    protected abstract bool FindTarget();
 
     protected virtual void GoToOriginPos()
     {

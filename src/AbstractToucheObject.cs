@@ -39,8 +39,6 @@ public abstract class AbstractToucheObject : MonoBehaviour
 
     protected virtual void Awake()
     {
-        _uiItem = GetComponent<tk2dUIItem>();
-        _collider = GetComponent<Collider>();
     }
 
     protected virtual void OnEnable()

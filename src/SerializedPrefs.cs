@@ -32,8 +32,6 @@ public class SerializedPrefsBool
     private readonly string _key;
     private readonly bool _defaultValue;
 
-    public SerializedPrefsBool(string key) : this(key, false) { }
-
     public SerializedPrefsBool(string key, bool defaultValue)
     {
         _key = key;
@@ -54,8 +52,6 @@ public class SerializedPrefsString
 {
     private readonly string _key;
     private readonly string _defaultValue;
-
-    public SerializedPrefsString(string key) : this(key, string.Empty) { }
 
     public SerializedPrefsString(string key, string defaultValue)
     {

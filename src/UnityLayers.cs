@@ -3,6 +3,5 @@
 /// </summary>
 public enum UnityLayers
 {
-    Default = 0,
     Popup = 8
 }

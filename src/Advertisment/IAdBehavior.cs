@@ -7,13 +7,9 @@ namespace Advertisment
     /// </summary>
     public interface IAdBehavior
     {
-        event Action OnAdvertismentInit;
         event Action<AdType> OnLoaded;
-        event Action<AdType> OnFailedLoad;
         event Action<AdType> OnClosed;
-        event Action<AdType> OnFinished;
         event Action<AdType> OnShowed;
-        event Action<AdType> OnClicked;
         event OnRewardRecievedDelegate OnRewardRecieved;
 
         void Init();

@@ -18,8 +18,6 @@ namespace Store
 
         private BillingClient _billingClient;
 
-        public bool IsConnected => _billingClient != null && _billingClient.IsReady;
-
         public void Connection()
         {
             if (_billingClient == null)

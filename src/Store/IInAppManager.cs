@@ -9,8 +9,6 @@ namespace Store
         /// </summary>
         event Action<InAppProduct> OnPurchaseSuccess;
 
-        bool IsConnected { get; }
-
         /// <summary>
         /// Connects to the store and loads the products already owned.
         /// </summary>

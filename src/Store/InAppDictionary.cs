@@ -21,8 +21,6 @@ namespace Store
             _products[InAppProduct.Shelves] = new NonConcumableProductData(InAppProduct.Shelves, "shelves");
         }
 
-        public IEnumerable<NonConcumableProductData> Products => _products.Values;
-
         public override NonConcumableProductData GetObject(InAppProduct value)
         {
             NonConcumableProductData data;

@@ -23,7 +23,7 @@ public class ChooseCharacterTests : EngineTest
 {
     private const int IceParts = 3;
     private static readonly CategoryIDs[] Categories = Enum.GetValues(typeof(CategoryIDs)).Cast<CategoryIDs>()
-        .Where(c => c != CategoryIDs.None && c != CategoryIDs.Cats).ToArray();
+        .Where(c => c != CategoryIDs.None).ToArray();
 
     // The hall's objects, set when the scene is built.
     private ChooseCharacterController _controller;

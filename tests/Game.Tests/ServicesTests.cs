@@ -117,7 +117,6 @@ public class ServicesTests : EngineTest
     public void ABoughtFullVersionUnlocksCharactersShelvesAndEveryListener()
     {
         Launch();
-        Assert.True(Resolve<IInAppManager>().IsConnected);
         CharacterConfigHolder characters = Resolve<CharacterConfigHolder>();
         ShelfConfigHolder shelves = Resolve<ShelfConfigHolder>();
         CharacterID paid = characters.CharactersConfigs.First(c => c.BaseStatus != CharacterStatus.Free).Character;

@@ -9,7 +9,6 @@ namespace Shopping.Categories
         None = 0,
         Bread = 1,
         CannedFood = 2,
-        Cats = 3,
         Fish = 4,
         Fruit = 5,
         Grocery = 6,

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// iOS in-app review prompt; false where there is none.
 /// </summary>
@@ -5,6 +7,6 @@ public class IOSNativeReview
 {
     public bool RequestReview()
     {
-        return UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer && UnityEngine.iOS.Device.RequestStoreReview();
+        return Application.platform == RuntimePlatform.IPhonePlayer && UnityEngine.iOS.Device.RequestStoreReview();
     }
 }

@@ -8,6 +8,21 @@ public class PopupCamera : MonoBehaviour
     private tk2dCamera _tk2dCamera;
     private Camera _camera;
 
-    public tk2dCamera Tk2dCamera => _tk2dCamera != null ? _tk2dCamera : (_tk2dCamera = GetComponentInChildren<tk2dCamera>(true));
-    public Camera Camera => _camera != null ? _camera : (_camera = GetComponentInChildren<Camera>(true));
+    public tk2dCamera Tk2dCamera
+    {
+        get
+        {
+            if (_tk2dCamera == null) _tk2dCamera = GetComponentInChildren<tk2dCamera>(true);
+            return _tk2dCamera;
+        }
+    }
+
+    public Camera Camera
+    {
+        get
+        {
+            if (_camera == null) _camera = GetComponentInChildren<Camera>(true);
+            return _camera;
+        }
+    }
 }

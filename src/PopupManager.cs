@@ -28,7 +28,14 @@ public class PopupManager : MonoBehaviour
     private PopupCamera _popupCamera;
     private bool _askingToClose;
 
-    public PopupCamera PopupCamera => _popupCamera != null ? _popupCamera : (_popupCamera = GetComponentInChildren<PopupCamera>(true));
+    public PopupCamera PopupCamera
+    {
+        get
+        {
+            if (_popupCamera == null) _popupCamera = GetComponentInChildren<PopupCamera>(true);
+            return _popupCamera;
+        }
+    }
 
     public bool IsAnyPopupsOpened
     {

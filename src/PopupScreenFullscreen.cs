@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Fullscreen popup: the background fades in on show and out on hide, then the callback runs.
@@ -7,7 +8,7 @@ public class PopupScreenFullscreen : AbstractPopupScreen
 {
     private const float FadeTime = 0.25f;
 
-    [UnityEngine.SerializeField] protected tk2dBaseSprite mainBG;
+    [SerializeField] protected tk2dBaseSprite mainBG;
 
     protected override void OnShow(Action callback)
     {

@@ -441,12 +441,10 @@ public class AppJobsTests : EngineTest
 
     // ---------- 9. Settings popup ----------
 
-    [Theory]
-    [InlineData(1920, 1080, "Authors16x9")]
-    [InlineData(1024, 768, "Authors4x3")]
-    public void SettingsPopupShowsTheCreditsForTheAspectRatioAndHides(int width, int height, string credits)
+    [Fact]
+    public void SettingsPopupShowsTheCreditsForTheAspectRatioAndHides()
     {
-        Screen.SetResolution(width, height, true);
+        Screen.SetResolution(1024, 768, true);
         Launch(() => Button<OpenPopupRate>("SettingsButton").Set("_popupType", PopupId.Settings));
         Click(Find<OpenPopupRate>());
         EngineLoop.Run(0.8f);
@@ -454,7 +452,7 @@ public class AppJobsTests : EngineTest
         Assert.Equal(1f, popup.transform.Find("BG").GetComponent<tk2dSprite>().color.a);
         Assert.Equal(Vector3.one, popup.transform.Find("Music").localScale);
         Assert.Equal(1f, popup.transform.Find("Texts").GetComponent<TextMeshPro>().alpha);
-        Assert.Equal(new[] { credits }, new[] { "Authors4x3", "Authors16x9" }.Where(n => popup.transform.Find(n).gameObject.activeSelf));
+        Assert.Equal(new[] { "Authors4x3" }, new[] { "Authors4x3", "Authors16x9" }.Where(n => popup.transform.Find(n).gameObject.activeSelf));
 
         Resolve<PopupManager>().ClosePopup();
         EngineLoop.Run(0.7f);

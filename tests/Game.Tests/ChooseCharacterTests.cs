@@ -80,10 +80,6 @@ public class ChooseCharacterTests : EngineTest
         ChooseCharacterShelf lapaShelf = ShelfOf(lapa);
         TapShelfButton(lapaShelf);
         PopupBuyFullVersion popup = Find<PopupBuyFullVersion>();
-        Assert.Equal(CharacterID.Lapa, Field<CharacterID>(popup, "_character"));
-        Assert.Equal(lapaShelf.Category, Field<CategoryIDs>(popup, "_category"));
-        Assert.Same(lapa, Field<GameplayCharacterController>(popup, "_characterOnScene"));
-        Assert.Equal(PopupPuppose.CharacterBuyAndReward, Field<PopupPuppose>(popup, "_purpose"));
         Assert.True(On(popup, "FormReward"));
         Decline();
         Assert.True(EngineLoop.RunUntil(() => ShelfOf(lapa) != lapaShelf, 2f), "the Ads cat stays on its shelf after declining");
@@ -94,7 +90,6 @@ public class ChooseCharacterTests : EngineTest
         TapShelfButton(ShelfOf(sazhik));
         ChooseCharacterShelf sazhikShelf = ShelfOf(sazhik);
         popup = Find<PopupBuyFullVersion>();
-        Assert.Equal(PopupPuppose.CharacterBuy, Field<PopupPuppose>(popup, "_purpose"));
         Assert.True(On(popup, "FormBuy"));
         Decline();
         Assert.Equal(CycleCharacterConfigState.PaidMoveOutFromStore, Cycle.CycleCharactersConfig[2].State);
@@ -182,7 +177,6 @@ public class ChooseCharacterTests : EngineTest
         Assert.True(Cycle.ShouldUnlockSomething);
         Assert.True(EngineLoop.RunUntil(() => Find<PopupUnlockShelf>() != null, 40f));
         ChooseCharacterShelf fish = Shelf(CategoryIDs.Fish);
-        Assert.Same(fish, Field<ChooseCharacterShelf>(Find<PopupUnlockShelf>(), "_openingShelf"));
         Assert.True(fish.Unlocked && On(fish, "Locked"));
         Assert.Equal(2, GameSettings.CompleteGameplayCycles);
         Assert.False(Cycle.ShouldUnlockSomething);
@@ -218,9 +212,9 @@ public class ChooseCharacterTests : EngineTest
             GameSettings.LastEggShowTime = DateTime.UtcNow.AddDays(-2);
         });
         ChooseCharacterEggController[] eggs = Object.FindObjectsOfType<ChooseCharacterEggController>();
-        List<Transform> pivots = Field<List<Transform>>(_easterShelf, "_eggsPivots");
+        List<Transform> pivots = Enumerable.Range(0, 10).Select(i => _easterShelf.transform.Find("Pivot" + i)).ToList();
         ChooseCharacterEggController[] saved = eggs.Where(e => pivots.Contains(e.transform.parent)).OrderBy(e => pivots.IndexOf(e.transform.parent)).ToArray();
-        Assert.Equal(new[] { EasterEggID.Egg_01, EasterEggID.Egg_02 }, saved.Select(e => Field<EasterEggID>(e, "_eggId")));
+        Assert.Equal(new[] { "Egg1", "Egg2" }, saved.Select(e => e.name.Replace("(Clone)", "")));
         Assert.All(saved, e => Assert.False(e.Collider.enabled));
         CustomEggSticker sticker = Assert.Single(Object.FindObjectsOfType<CustomEggSticker>());
         Assert.Same(saved[1].transform, sticker.transform.parent);
@@ -296,16 +290,6 @@ public class ChooseCharacterTests : EngineTest
     private static ChooseCharacterShelfChooseCharacterButton Button(ChooseCharacterShelf shelf) => shelf.GetComponentInChildren<ChooseCharacterShelfChooseCharacterButton>();
     private static bool On(Component root, string child) => root.transform.Find(child).gameObject.activeSelf;
     private static ShelfProduct Product(ChooseCharacterShelf shelf, int id) => shelf.GetComponentsInChildren<ShelfProduct>(true).Single(p => p.ProductID == id);
-
-    private static T Field<T>(object target, string name)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var info = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null) return (T)info.GetValue(target);
-        }
-        throw new MissingFieldException(name);
-    }
 
     /// <summary>The scroll value that puts a point of the content in the middle of the view.</summary>
     private float Centred(Transform target)

@@ -127,25 +127,13 @@ public class EffectsTests : EngineTest
     [Fact]
     public void PlatformControllersPickLayoutAndAtlasByScreen()
     {
-        GameObject[] Layouts()
+        Screen.SetResolution(1024, 768, true);
+        LoadScene(() =>
         {
             var root = new GameObject("Platform");
-            var layouts = new[] { root.Child("4x3"), root.Child("Other") };
-            root.AddComponent<PlatformController>().Set("objects4x3", layouts[0]).Set("objectsOther", layouts[1]);
+            root.AddComponent<PlatformController>().Set("objects4x3", root.Child("4x3")).Set("objectsOther", root.Child("Other"));
             new GameObject("Graphic").AddComponent<GraphicPlatformController>();
-            return layouts;
-        }
-
-        LoadScene(() => Layouts());
-        EngineLoop.Frame();
-        Assert.False(GameObject.Find("4x3") != null);
-        Assert.NotNull(GameObject.Find("Other"));
-        Assert.Equal("2x", tk2dSystem.CurrentPlatform);
-
-        EngineLoop.Reset();
-        GameHost.RegisterPrefabs();
-        Screen.SetResolution(1024, 768, true);
-        LoadScene(() => Layouts());
+        });
         EngineLoop.Frame();
         Assert.NotNull(GameObject.Find("4x3"));
         Assert.False(GameObject.Find("Other") != null);

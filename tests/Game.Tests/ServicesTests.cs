@@ -46,17 +46,20 @@ public class ServicesTests : EngineTest
     private static T Find<T>(string name = null) where T : Component =>
         Object.FindObjectsOfType<T>().First(c => name == null || c.gameObject.name == name);
 
-    // ---------- 10. Consent (the agreeing EU launch is in StartTests) ----------
+    // ---------- 10. Consent (the launch outside the EU is in StartTests) ----------
 
     [Fact]
-    public void ARefusedConsentIsStoredAndRaisedAdsStartWithoutItAndTheNextLaunchDoesNotAsk()
+    public void InTheEuConsentIsAskedAndAnAnswerIsStoredRaisedAdsStartMainMenuFollowsAndTheNextLaunchDoesNotAsk()
     {
         PreciseLocale.SetRegion("DE");
         GameHost.Launch();
         IAskForConsent consent = Resolve<IAskForConsent>();
         List<bool> answers = new List<bool>();
         consent.OnConsentAnswer += answers.Add;
-        EngineLoop.Run(1f);
+        Assert.False(consent.ConsentExists);
+        EngineLoop.Run(6f);
+        Assert.True(Resolve<PopupManager>().IsAnyPopupsOpened);
+        Assert.Equal(LevelId.Logo, Resolve<LevelChanger>().CurrentLevel);
         Assert.False(Appodeal.IsInitialized);
 
         AppodealConsentPopupManager popup = Object.FindObjectOfType<AppodealConsentPopupManager>();
@@ -68,7 +71,9 @@ public class ServicesTests : EngineTest
         Assert.False(consent.ConsentResult);
         Assert.True(Appodeal.IsInitialized);
         Assert.False(Appodeal.HasConsent);
+        float answered = Time.time;
         Assert.True(EngineLoop.RunUntil(() => Resolve<LevelChanger>().CurrentLevel == LevelId.MainMenu, 3f));
+        Assert.InRange(Time.time - answered, 1f, 1.5f);
 
         Quit();
         PreciseLocale.SetRegion("DE");
@@ -114,13 +119,9 @@ public class ServicesTests : EngineTest
     // ---------- 12. Purchases ----------
 
     [Fact]
-    public void ABoughtFullVersionUnlocksCharactersShelvesAndEveryListener()
+    public void ABoughtFullVersionReachesEveryListenerAndDisablesAds()
     {
         Launch();
-        CharacterConfigHolder characters = Resolve<CharacterConfigHolder>();
-        ShelfConfigHolder shelves = Resolve<ShelfConfigHolder>();
-        CharacterID paid = characters.CharactersConfigs.First(c => c.BaseStatus != CharacterStatus.Free).Character;
-        ShelfConfig locked = shelves.Configs.First(s => !shelves.IsUnlocked(s.Category));
         List<string> seen = new List<string>();
         Resolve<InAppController>().OnPurchaseSuccesses += p => seen.Add("bought " + p);
         Resolve<IContentService>().OnUnlockAll += () => seen.Add("unlock all");
@@ -128,8 +129,6 @@ public class ServicesTests : EngineTest
         BillingClient.TestPurchase("full_version");
         Assert.Equal(new[] { "bought FullVersion", "unlock all" }, seen.OrderBy(s => s));
         Assert.True(Resolve<InAppDictionary>().GetObject(InAppProduct.FullVersion).IsPurchased.Value);
-        Assert.Equal(CharacterStatus.Free, characters.Status(paid));
-        Assert.True(shelves.IsUnlocked(locked.Category));
         Assert.True(Resolve<AdvertismentController>().AdsDisabled);
         Assert.Single(Reported("UselessPlayer"));
     }

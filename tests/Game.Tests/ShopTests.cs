@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AppodealAds.Unity.Api;
 using Shopping;
 using Shopping.CashDesk;
@@ -71,8 +70,8 @@ public class ShopTests : EngineTest
 
     private static float Angle(float degrees) => degrees > 180f ? degrees - 360f : degrees;
 
-    private static tk2dSprite Part(BaseCharacterController cat, string field) =>
-        (tk2dSprite)typeof(BaseCharacterController).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cat);
+    private static tk2dSprite Part(BaseCharacterController cat, string name) =>
+        cat.GetComponentsInChildren<tk2dSprite>(true).Single(s => s.name == name);
 
     private static BaseShelf ShelfPrefab(string category)
     {
@@ -242,7 +241,7 @@ public class ShopTests : EngineTest
         // Two right taps: basket, next item, happy face, speed back up.
         ShoppingListProduct first = BuyActive();
         EngineLoop.Run(0.2f);
-        Assert.Equal(1f, Part(cat.CharacterAnimationController, "mouthHappy").color.a, 2);
+        Assert.Equal(1f, Part(cat.CharacterAnimationController, "MouthHappy").color.a, 2);
         Assert.Equal(ProductStatus.Active, list[1].Status);
         EngineLoop.Run(1f);
         Assert.True(first.BasketProduct.gameObject.activeSelf);
@@ -251,7 +250,7 @@ public class ShopTests : EngineTest
         BuyActive();
         Assert.Equal(0f, Controller.CurrentMovementSpeedModifier);
         EngineLoop.Run(2.5f);
-        Assert.Equal(1f, Part(cat.CharacterAnimationController, "mouthBase").color.a, 2);
+        Assert.Equal(1f, Part(cat.CharacterAnimationController, "MouthBase").color.a, 2);
 
         // A missed shelf moves the list on; the missed item comes back after the others.
         ShoppingListProduct missed = list.Single(p => p.Status == ProductStatus.Active);
@@ -277,7 +276,7 @@ public class ShopTests : EngineTest
             Assert.Equal(i + 1, papers.Count(p => p.transform.localScale.x < 0.01f));
         }
         BaseCharacterController cashier = desk.GetComponentInChildren<CashdeskMamaController>();
-        Assert.Equal(1f, Part(cashier, "mouthHappy").color.a, 2);
+        Assert.Equal(1f, Part(cashier, "MouthHappy").color.a, 2);
         Assert.True(EngineLoop.RunUntil(() => cat != null && cat.AllProducts.parent == cat.transform, 6f));
         Assert.Equal(desk.transform.Find("CharacterEnd").position.x, cat.transform.position.x, 2);
         Assert.Equal(LevelId.Shop, Resolve<LevelChanger>().CurrentLevel);
@@ -330,30 +329,30 @@ public class ShopTests : EngineTest
     {
         MMKorzikCharacterController korzik = Cat<MMKorzikCharacterController>(new GameObject("Korzik"));
         KaramelkaCharacterController karamelka = Cat<KaramelkaCharacterController>(new GameObject("Karamelka"));
-        tk2dSprite closed = Part(korzik, "eyesClosed");
-        Assert.True(EngineLoop.RunUntil(() => closed.color.a == 1f && Part(korzik, "eyesBase").color.a == 0f, 3.5f));
-        Assert.True(EngineLoop.RunUntil(() => closed.color.a == 0f && Part(korzik, "eyesBase").color.a == 1f, 0.3f));
+        tk2dSprite closed = Part(korzik, "EyesClosed");
+        Assert.True(EngineLoop.RunUntil(() => closed.color.a == 1f && Part(korzik, "EyesBase").color.a == 0f, 3.5f));
+        Assert.True(EngineLoop.RunUntil(() => closed.color.a == 0f && Part(korzik, "EyesBase").color.a == 1f, 0.3f));
 
         // Korzik greets 3-5 s after the start: the hand swings up and comes back; Karamelka never waves.
-        Transform hand = Part(korzik, "waveHand").transform;
+        Transform hand = Part(korzik, "Hand").transform;
         Assert.True(EngineLoop.RunUntil(() => hand.localEulerAngles.z > 150f, 6f));
         Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(Angle(hand.localEulerAngles.z)) < 0.5f, 3f));
         karamelka.WaveHand();
         EngineLoop.Run(1f);
-        Assert.Equal(0f, Part(karamelka, "waveHand").transform.localEulerAngles.z);
+        Assert.Equal(0f, Part(karamelka, "Hand").transform.localEulerAngles.z);
 
         // Moods: sad face and tilted head, back to the base face after 2 s; happy the same way.
-        Transform head = (Transform)typeof(BaseCharacterController).GetField("head", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(korzik);
+        Transform head = korzik.transform.Find("Head");
         korzik.StandSad();
         EngineLoop.Run(0.3f);
-        Assert.Equal(new[] { 1f, 1f, 0f, 0f }, new[] { "eyesSad", "mouthSad", "eyesBase", "mouthBase" }.Select(f => Part(korzik, f).color.a));
+        Assert.Equal(new[] { 1f, 1f, 0f, 0f }, new[] { "EyesSad", "MouthSad", "EyesBase", "MouthBase" }.Select(f => Part(korzik, f).color.a));
         Assert.Equal(-5f, Angle(head.localEulerAngles.z), 1);
         EngineLoop.Run(2f);
-        Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { "eyesSad", "mouthSad", "eyesBase", "mouthBase" }.Select(f => Part(korzik, f).color.a));
+        Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { "EyesSad", "MouthSad", "EyesBase", "MouthBase" }.Select(f => Part(korzik, f).color.a));
         Assert.Equal(0f, Angle(head.localEulerAngles.z), 1);
         karamelka.StandHappy(false);
         EngineLoop.Run(2.5f);
-        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { "eyesHappy", "mouthHappy", "mouthBase" }.Select(f => Part(karamelka, f).color.a));
+        Assert.Equal(new[] { 1f, 1f, 0f }, new[] { "EyesHappy", "MouthHappy", "MouthBase" }.Select(f => Part(karamelka, f).color.a));
 
         // Walk flags on the animator.
         korzik.StartWalk(3f);

@@ -3,7 +3,7 @@ using Advertisment;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOBS 1 and 10: the project context starts, the logos fade, consent is decided, MainMenu loads.</summary>
+/// <summary>JOB 1: the project context starts, the logos fade, consent is decided, MainMenu loads (the EU launch is in ServicesTests).</summary>
 public class StartTests : EngineTest
 {
     private static tk2dSprite[] Logos() => Object.FindObjectOfType<LogoLoadMainMenu>().GetComponentsInChildren<tk2dSprite>();
@@ -25,27 +25,5 @@ public class StartTests : EngineTest
 
         Assert.True(EngineLoop.RunUntil(() => levelChanger.CurrentLevel == LevelId.MainMenu && !levelChanger.IsLoading, 3f));
         Assert.InRange(Time.time, 5f, 5.5f);
-    }
-
-    [Fact]
-    public void InTheEuConsentIsAskedStoredAndMainMenuLoadsOneSecondAfterTheAnswer()
-    {
-        PreciseLocale.SetRegion("DE");
-        GameHost.Launch();
-        IAskForConsent consent = Resolve<IAskForConsent>();
-        PopupManager popups = Resolve<PopupManager>();
-        Assert.False(consent.ConsentExists);
-        EngineLoop.Run(6f);
-        Assert.True(popups.IsAnyPopupsOpened);
-        Assert.Equal(LevelId.Logo, Resolve<LevelChanger>().CurrentLevel);
-
-        AppodealConsentPopupManager popup = Object.FindObjectOfType<AppodealConsentPopupManager>();
-        popup.AgreeButtonClick();
-        popup.ClosePopup();
-        Assert.True(consent.ConsentExists);
-        Assert.True(consent.ConsentResult);
-        float answered = Time.time;
-        Assert.True(EngineLoop.RunUntil(() => Resolve<LevelChanger>().CurrentLevel == LevelId.MainMenu, 3f));
-        Assert.InRange(Time.time - answered, 1f, 1.5f);
     }
 }

@@ -161,10 +161,10 @@ public class TransitionTests : EngineTest
         });
     }
 
-    private void Start(int stage, int parents = 2, int palettes = 2)
+    private void Start(int stage)
     {
         PlayerPrefs.SetInt("TransitionLevel", stage);
-        Scene(parents, palettes);
+        Scene(2, 2);
         Minigame.EmptyScene(LevelId.CarTrunk);
         Minigame.EmptyScene(LevelId.SnowFigures);
         Minigame.EmptyScene(LevelId.ChooseCharacter);
@@ -226,13 +226,13 @@ public class TransitionTests : EngineTest
         Assert.Equal(Vector3.zero, _figures[0].localScale);
         Assert.True(EngineLoop.RunUntil(() => Level == LevelId.ChooseCharacter, 14f));
         Assert.Equal(0, PlayerPrefs.GetInt("IsNotCompleteSomeCycle"));
-    }
 
-    [Fact]
-    public void Stage2WithOneParentAndOnePaletteKeepsThem()
-    {
-        Start(2, 1, 1);
-        Assert.Equal(0, PlayerPrefs.GetInt("CarPalleteIndex"));
+        // With one parent and one palette, the last ones (index 0) are kept instead of rerolled forever.
+        PlayerPrefs.SetInt("LastParentIndex", 0);
+        PlayerPrefs.SetInt("CarPalleteIndex", 0);
+        PlayerPrefs.SetInt("TransitionLevel", 2);
+        Scene(1, 1);
+        LoadLevel(LevelId.MinigameTransition);
         Assert.True(_parents[0].CatInCar.gameObject.activeSelf);
         Assert.Equal(Palettes[0].ColorBase, (Color32)_carBase.color);
     }

@@ -20,10 +20,13 @@ public class UtilitiesTests : EngineTest
     }
 
     [Fact]
-    public void CensorPassesCleanNames()
+    public void CensorCatchesADictionaryWordAtTheStartOrAfterAPrefixAndPassesCleanNames()
     {
         foreach (string name in new[] { "Мурзик", "Kitty", "Анна", "Tom and Jerry", "" })
             Assert.False(Censor.ContainsObsceneLanguage(name), name);
+        // "[eеё] ?[бb6]" is one of the dictionary's words; "[зz3] ?[аa] ?" one of its prefixes.
+        Assert.True(Censor.ContainsObsceneLanguage("EB"));
+        Assert.True(Censor.ContainsObsceneLanguage("за eb"));
     }
 
     [Fact]

@@ -81,9 +81,7 @@ namespace UnityEngine
         public Mesh mesh { get => m_Mesh ?? (m_Mesh = new Mesh()); set => m_Mesh = value; }
     }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-    public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
+    public enum TextAnchor { MiddleCenter = 4 }
 
     public class Font : Object
     {
@@ -98,8 +96,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
         public float characterSize { get; set; } = 1f;
         public Color color { get; set; } = Color.white;

@@ -97,8 +97,6 @@ namespace Zenject
         public ConcreteIdBinderNonGeneric FromNewComponentOnNewGameObject() { Binding.Source = BindSource.NewGameObject; return this; }
         public ConcreteIdBinderNonGeneric FromNewScriptableObjectResource(string resourcePath) { Binding.Source = BindSource.ScriptableObjectResource; Binding.Arg = resourcePath; return this; }
         public ConcreteIdBinderNonGeneric AsSingle() { Binding.Single = true; return this; }
-        public ConcreteIdBinderNonGeneric AsCached() { Binding.Single = true; return this; }
-        public ConcreteIdBinderNonGeneric AsTransient() { Binding.Single = false; return this; }
         public void NonLazy() { Binding.NonLazy = true; }
     }
 
@@ -159,7 +157,6 @@ namespace Zenject
         public ConcreteIdBinderNonGeneric Bind(params Type[] contractTypes) => new ConcreteIdBinderNonGeneric(AddBinding(contractTypes, contractTypes.Length == 1 ? null : contractTypes[0]));
         public ConcreteIdBinderNonGeneric BindInterfacesTo<T>() => new ConcreteIdBinderNonGeneric(AddBinding(typeof(T).GetInterfaces(), typeof(T)));
         public ConcreteIdBinderNonGeneric BindInterfacesAndSelfTo<T>() => new ConcreteIdBinderNonGeneric(AddBinding(typeof(T).GetInterfaces().Concat(new[] { typeof(T) }), typeof(T)));
-        public ConcreteIdBinderNonGeneric BindInstance<T>(T instance) => Bind<T>().FromInstance(instance);
 
         public void Install<TInstaller>() where TInstaller : InstallerBase => Install<TInstaller>(null);
         public void Install<TInstaller>(IEnumerable<object> extraArgs) where TInstaller : InstallerBase => Instantiate<TInstaller>(extraArgs).InstallBindings();
@@ -167,7 +164,6 @@ namespace Zenject
         // ---- resolution ----
 
         public T Resolve<T>() => (T)Resolve(typeof(T));
-        public T ResolveId<T>(object identifier) => (T)ResolveId(typeof(T), identifier);
         public object Resolve(Type contractType) => ResolveId(contractType, null);
         public object ResolveId(Type contractType, object identifier)
         {
@@ -175,8 +171,6 @@ namespace Zenject
                 throw new ZenjectException($"Unable to resolve '{contractType}'{IdText(identifier)}");
             return value;
         }
-        public T TryResolve<T>() where T : class => TryResolve(typeof(T), null, out var v) ? (T)v : null;
-        public List<T> ResolveAll<T>() => ResolveAll(typeof(T), null, false).Cast<T>().ToList();
 
         internal bool TryResolve(Type type, object id, out object value)
         {
@@ -416,9 +410,6 @@ namespace Zenject
             if (wasActive) copy.SetActive(true);
             return component;
         }
-
-        public T InstantiateComponent<T>(GameObject gameObject) where T : Component => (T)InstantiateComponent(typeof(T), gameObject, null);
-        public T InstantiateComponent<T>(GameObject gameObject, IEnumerable<object> extraArgs) where T : Component => (T)InstantiateComponent(typeof(T), gameObject, extraArgs);
 
         /// <summary>Adds the component with its object switched off, so it is injected before Awake.</summary>
         public Component InstantiateComponent(Type componentType, GameObject gameObject, IEnumerable<object> extraArgs) =>

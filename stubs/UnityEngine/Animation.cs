@@ -1,5 +1,5 @@
 // Stand-in for Unity's Animator (parameters, triggers, speed, the state last played; no state machine),
-// ParticleSystem (play state and the main/emission modules as plain values; "alive" while playing and
+// ParticleSystem (play state and the main module as plain values; "alive" while playing and
 // for startLifetime after it stops or its duration ends; playOnAwake starts it when its object becomes active).
 using System;
 using System.Collections.Generic;
@@ -16,8 +16,6 @@ namespace UnityEngine
         T Get<T>(int id) => m_Params.TryGetValue(id, out var v) && v is T t ? t : default(T);
         public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
         public void SetTrigger(int id) => m_Params[id] = true;
-        public void ResetTrigger(string name) => m_Params[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => m_Params[id] = false;
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_Params[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
@@ -27,10 +25,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public float GetFloat(int id) => Get<float>(id);
-        public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => m_Params[id] = value;
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => Play(StringToHash(stateName), layer, normalizedTime);
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; m_StateStart = Time.time - normalizedTime; }
     }
@@ -73,17 +67,9 @@ namespace UnityEngine
             public MinMaxGradient startColor { get => s.m_StartColor; set => s.m_StartColor = value; }
         }
 
-        public struct EmissionModule
-        {
-            readonly ParticleSystem s;
-            internal EmissionModule(ParticleSystem s) { this.s = s; }
-            public bool enabled { get => s.m_Emission; set => s.m_Emission = value; }
-            public MinMaxCurve rateOverTime { get => s.m_Rate; set => s.m_Rate = value; }
-        }
-
         float m_Duration = 5f;
         bool m_Loop = true, m_PlayOnAwake = true, m_Emission = true;
-        MinMaxCurve m_StartLifetime = 5f, m_StartDelay = 0f, m_Rate = 10f;
+        MinMaxCurve m_StartLifetime = 5f, m_StartDelay = 0f;
         MinMaxGradient m_StartColor = Color.white;
         [NonSerialized] float m_PlayedAt = -1f, m_StoppedAt = -1f, m_PausedAt = -1f;
 
@@ -95,7 +81,6 @@ namespace UnityEngine
         }
 
         public MainModule main => new MainModule(this);
-        public EmissionModule emission => new EmissionModule(this);
         public bool enableEmission { get => m_Emission; set => m_Emission = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public Color startColor { get => m_StartColor.color; set => m_StartColor = value; }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's rendering objects, state only (nothing is drawn): Renderer/MeshRenderer, Material,
-// Shader, Texture, Mesh, MeshFilter, TextMesh, Font, and IMGUI's GUI/GUISkin/GUIStyle (GUI.Button never
+// Shader, Mesh, TextMesh, Font, and IMGUI's GUI/GUISkin/GUIStyle (GUI.Button never
 // reports a click).
 using System.Collections.Generic;
 
@@ -10,12 +10,6 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
     public class Material : Object
     {
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
@@ -23,8 +17,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.m_Props) m_Props[p.Key] = p.Value; }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => m_Props.TryGetValue("_MainTex", out var t) ? t as Texture : null; set => m_Props["_MainTex"] = value; }
-        public bool HasProperty(string n) => true;
         public void SetColor(string n, Color c) => m_Props[n] = c;
         public Color GetColor(string n) => m_Props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
         public void SetFloat(string n, float v) => m_Props[n] = v;
@@ -37,8 +29,6 @@ namespace UnityEngine
         bool m_Instanced;
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Material sharedMaterial { get => m_Shared.Length > 0 ? m_Shared[0] : null; set { m_Shared = new[] { value }; m_Instanced = false; } }
         /// <summary>As in Unity, the first read makes the renderer's own copy of its shared material.</summary>
         public Material material
@@ -72,13 +62,6 @@ namespace UnityEngine
             foreach (var v in m_Vertices) b.Encapsulate(v);
             bounds = b;
         }
-    }
-
-    public class MeshFilter : Component
-    {
-        Mesh m_Mesh;
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-        public Mesh mesh { get => m_Mesh ?? (m_Mesh = new Mesh()); set => m_Mesh = value; }
     }
 
     public enum TextAnchor { MiddleCenter = 4 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's 3D physics queries: Collider/BoxCollider/SphereCollider world bounds, Rigidbody (state
-// only), Physics.Raycast/RaycastAll/SphereCastAll (sorted by distance, layer masks, active enabled colliders
+// Stand-in for Unity's 3D physics queries: Collider/BoxCollider world bounds,
+// Physics.Raycast/RaycastAll/SphereCastAll (sorted by distance, layer masks, active enabled colliders
 // only; as in Unity, rays skip colliders they start inside, sphere casts keep those they start in) and trigger
 // enter/exit each frame between overlapping colliders where one is a trigger
 // (OnTriggerEnter/OnTriggerExit(Collider) on the behaviours of both objects).
@@ -34,19 +34,6 @@ namespace UnityEngine
                 return b;
             }
         }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override float SphereRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
-        public override Bounds bounds { get { float r = SphereRadius; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f); } }
-    }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
     }
 
     public struct RaycastHit

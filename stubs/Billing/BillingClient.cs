@@ -55,12 +55,6 @@ namespace GooglePlayBilling
             onBillingSetupFinished?.Invoke(true);
         }
 
-        public void EndConnection()
-        {
-            IsReady = false;
-            Connected.Remove(this);
-        }
-
         /// <summary>
         /// The products owned by this account.
         /// </summary>

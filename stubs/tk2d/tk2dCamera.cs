@@ -13,15 +13,7 @@ public class tk2dCameraResolutionOverride
         None, FitWidth, FitHeight, FitVisible, StretchToFit, ClosestMultipleOfTwo, PixelPerfect, Fill,
     }
 
-    public enum FitMode { Constant, Center }
-
-    public string name = "Default";
-    public int width;
-    public int height;
-    public float scale = 1f;
-    public Vector2 offsetPixels = Vector2.zero;
     public AutoScaleMode autoScaleMode = AutoScaleMode.None;
-    public FitMode fitMode = FitMode.Constant;
 }
 
 /// <summary>Stand-in for tk2dCamera: the tk2d wrapper around a Unity Camera on the same GameObject.</summary>
@@ -66,7 +58,6 @@ public class tk2dCameraAnchor : MonoBehaviour
     [SerializeField] Camera _anchorCamera;
     [SerializeField] tk2dBaseSprite.Anchor _anchorPoint = tk2dBaseSprite.Anchor.UpperLeft;
     [SerializeField] Vector2 _anchorOffsetPixels = Vector2.zero;
-    [SerializeField] bool _anchorToNativeBounds;
 
     public Camera AnchorCamera
     {
@@ -84,11 +75,5 @@ public class tk2dCameraAnchor : MonoBehaviour
     {
         get { return _anchorOffsetPixels; }
         set { _anchorOffsetPixels = value; }
-    }
-
-    public bool AnchorToNativeBounds
-    {
-        get { return _anchorToNativeBounds; }
-        set { _anchorToNativeBounds = value; }
     }
 }

@@ -58,30 +58,14 @@ public class tk2dSpriteAnimator : MonoBehaviour
     bool _playing;
     bool _paused;
 
-    public tk2dSpriteAnimation Library
-    {
-        get { return library; }
-        set { library = value; }
-    }
-
     public tk2dSpriteAnimationClip DefaultClip
     {
         get { return library != null && defaultClipId >= 0 && defaultClipId < library.clips.Count ? library.clips[defaultClipId] : null; }
     }
 
-    public tk2dSpriteAnimationClip CurrentClip { get { return _currentClip; } }
-    public float ClipTimeSeconds { get { return _clipTime; } }
-    public bool Playing { get { return _playing; } }
-    public bool Paused { get { return _paused; } }
-
     void Start()
     {
         if (playAutomatically && DefaultClip != null) Play(DefaultClip);
-    }
-
-    public void Play()
-    {
-        Play(_currentClip ?? DefaultClip);
     }
 
     public void Play(string name)
@@ -99,29 +83,11 @@ public class tk2dSpriteAnimator : MonoBehaviour
         _paused = false;
     }
 
-    public bool IsPlaying(string name)
-    {
-        return _playing && _currentClip != null && _currentClip.name == name;
-    }
-
-    public bool IsPlaying(tk2dSpriteAnimationClip clip)
-    {
-        return _playing && _currentClip == clip;
-    }
-
-    public void Stop()
-    {
-        _playing = false;
-    }
-
     public void StopAndResetFrame()
     {
         _playing = false;
         _clipTime = 0f;
     }
-
-    public void Pause() { _paused = true; }
-    public void Resume() { _paused = false; }
 
     void Update()
     {

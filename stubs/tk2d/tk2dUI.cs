@@ -46,12 +46,6 @@ public class tk2dUIManager : MonoBehaviour
         }
     }
 
-    /// <summary>The manager if one exists; never creates one.</summary>
-    public static tk2dUIManager Instance__NoCreate { get { return _instance; } }
-
-    /// <summary>The item pressed now, or null.</summary>
-    public tk2dUIItem PressedUIItem { get { return _pressedItem; } }
-
     public static void RegisterCamera(tk2dUICamera cam)
     {
         if (!_cameras.Contains(cam)) _cameras.Add(cam);
@@ -190,11 +184,6 @@ public class tk2dUICamera : MonoBehaviour
         get { Camera cam = HostCamera; return (int)raycastLayerMask & (cam != null ? cam.cullingMask : -1); }
     }
 
-    public void AssignRaycastLayerMask(LayerMask mask)
-    {
-        raycastLayerMask = mask;
-    }
-
     void Awake()
     {
         tk2dUIManager.RegisterCamera(this);
@@ -229,8 +218,6 @@ public class tk2dUIItem : MonoBehaviour
     public string SendMessageOnClickMethodName = "";
 
     bool _isPressed;
-
-    public bool IsPressed { get { return _isPressed; } }
 
     void Awake()
     {

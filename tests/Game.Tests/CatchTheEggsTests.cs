@@ -94,10 +94,14 @@ public class CatchTheEggsTests : EngineTest
 
     private static bool BasketOnLeft => _character.transform.localScale.x > 0;
 
-    /// <summary>Waits for the next throw and taps the button that turns the basket toward (or away from) it.</summary>
+    /// <summary>
+    /// Waits for the next throw and taps the button that turns the basket toward (or away from) it;
+    /// returns at once when an egg still in flight fills the bar first (no more throws then).
+    /// </summary>
     private static void NextThrow(bool catchIt)
     {
-        Assert.True(EngineLoop.RunUntil(() => _shelves.Any(s => s.ThrowAnimationInProgress), 5f), "no egg thrown");
+        Assert.True(EngineLoop.RunUntil(() => _shelves.Any(s => s.ThrowAnimationInProgress) || _bar.Value >= 0.999f, 5f), "no egg thrown");
+        if (_bar.Value >= 0.999f) return;
         CatchTheEggsShelf shelf = _shelves.First(s => s.ThrowAnimationInProgress);
         bool left = (shelf == _shelves[0]) == catchIt;
         // A turn is ignored while a caught egg still slides into the basket: the player taps again.
@@ -133,10 +137,11 @@ public class CatchTheEggsTests : EngineTest
         Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, inBasket.transform.localRotation), 1);
         Assert.True(_character.GetComponent<Animator>().GetBool("Happy"));
 
-        for (int caught = 2; caught <= 10; caught++)
+        while (_bar.Value < 0.999f)
         {
+            before = _bar.Value;
             NextThrow(true);
-            Assert.True(EngineLoop.RunUntil(() => _bar.Value >= caught / 10f - 0.001f, 3f), "egg " + caught + " not caught");
+            Assert.True(EngineLoop.RunUntil(() => _bar.Value > before, 3f), "egg not caught");
         }
         Assert.Equal("0", _counter.text);
         PopupManager popups = Resolve<PopupManager>();

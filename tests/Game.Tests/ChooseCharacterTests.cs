@@ -68,7 +68,9 @@ public class ChooseCharacterTests : EngineTest
         Assert.NotEqual(CharacterID.Korzik, moved.Character);
         Assert.True(EngineLoop.RunUntil(() => !moved.InMoveBetweenShelves, 20f));
         Assert.True(Button(ShelfOf(moved)).Collider.enabled);
-        Assert.False(Button(before[moved.Character]).Collider.enabled);
+        // The left shelf's button is off, unless the next 10 s walk has already brought a cat there.
+        ChooseCharacterShelf left = before[moved.Character];
+        Assert.Equal(cats.Any(c => ShelfOf(c) == left), Button(left).Collider.enabled);
     }
 
     [Fact]

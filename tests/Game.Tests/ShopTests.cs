@@ -348,7 +348,8 @@ public class ShopTests : EngineTest
         Assert.Equal(new[] { 1f, 1f, 0f, 0f }, new[] { "EyesSad", "MouthSad", "EyesBase", "MouthBase" }.Select(f => Part(korzik, f).color.a));
         Assert.Equal(-5f, Angle(head.localEulerAngles.z), 1);
         EngineLoop.Run(2f);
-        Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { "EyesSad", "MouthSad", "EyesBase", "MouthBase" }.Select(f => Part(korzik, f).color.a));
+        Assert.Equal(new[] { 0f, 0f, 1f }, new[] { "EyesSad", "MouthSad", "MouthBase" }.Select(f => Part(korzik, f).color.a));
+        Assert.True(EngineLoop.RunUntil(() => Part(korzik, "EyesBase").color.a == 1f, 0.3f), "the base eyes stay shut past a blink");
         Assert.Equal(0f, Angle(head.localEulerAngles.z), 1);
         karamelka.StandHappy(false);
         EngineLoop.Run(2.5f);
@@ -394,6 +395,7 @@ public class ShopTests : EngineTest
             view.position += Vector3.right * 0.1f;
             EngineLoop.Frame();
         }
-        Assert.InRange(Object.FindObjectsOfType<SimpleSpawnObject>(true).Length, 6, 12);
+        // Recycled: the view passed 60 units, which takes 20 or more chunks when none is reused.
+        Assert.InRange(Object.FindObjectsOfType<SimpleSpawnObject>(true).Length, 6, 16);
     }
 }

@@ -10,7 +10,7 @@ public class tk2dCameraResolutionOverride
 {
     public enum AutoScaleMode
     {
-        None, FitWidth, FitHeight, FitVisible, StretchToFit, ClosestMultipleOfTwo, PixelPerfect, Fill,
+        None, FitHeight,
     }
 
     public AutoScaleMode autoScaleMode = AutoScaleMode.None;

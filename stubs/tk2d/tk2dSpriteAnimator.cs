@@ -9,13 +9,12 @@ using UnityEngine;
 [Serializable]
 public class tk2dSpriteAnimationFrame
 {
-    public int spriteId;
 }
 
 [Serializable]
 public class tk2dSpriteAnimationClip
 {
-    public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomFrame, RandomLoop, Single }
+    public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomLoop }
 
     public string name = "";
     public float fps = 30f;
@@ -56,7 +55,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
     tk2dSpriteAnimationClip _currentClip;
     float _clipTime;
     bool _playing;
-    bool _paused;
 
     public tk2dSpriteAnimationClip DefaultClip
     {
@@ -80,7 +78,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
         _currentClip = clip;
         _clipTime = 0f;
         _playing = true;
-        _paused = false;
     }
 
     public void StopAndResetFrame()
@@ -91,7 +88,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     void Update()
     {
-        if (!_playing || _paused || _currentClip == null) return;
+        if (!_playing || _currentClip == null) return;
         _clipTime += Time.deltaTime;
         if (_currentClip.IsLooping || _clipTime < _currentClip.Length) return;
         _clipTime = _currentClip.Length;

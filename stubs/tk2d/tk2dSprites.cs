@@ -10,7 +10,6 @@ namespace tk2dRuntime
     /// <summary>Stand-in for tk2d's runtime namespace (the game only imports it).</summary>
     public interface ISpriteCollectionForceBuild
     {
-        bool UsesSpriteCollection(tk2dSpriteCollectionData spriteCollection);
     }
 }
 
@@ -49,7 +48,6 @@ public class tk2dSpriteDefinition
 [Serializable]
 public class tk2dSpriteCollectionData
 {
-    public string spriteCollectionName = "";
     public List<tk2dSpriteDefinition> spriteDefinitions = new List<tk2dSpriteDefinition>();
 
     public int Count { get { return spriteDefinitions.Count; } }
@@ -70,31 +68,24 @@ public class tk2dSpriteCollectionData
     }
 }
 
-/// <summary>Stand-in for tk2dBaseSprite: colour, scale, the current sprite of its collection.</summary>
+/// <summary>Stand-in for tk2dBaseSprite: colour, the current sprite of its collection.</summary>
 public class tk2dBaseSprite : MonoBehaviour
 {
     public enum Anchor
     {
-        LowerLeft, LowerCenter, LowerRight,
-        MiddleLeft, MiddleCenter, MiddleRight,
-        UpperLeft, UpperCenter, UpperRight,
+        LowerLeft,
+        MiddleLeft,
+        UpperLeft,
     }
 
     [SerializeField] protected tk2dSpriteCollectionData collection;
     [SerializeField] protected int _spriteId;
     [SerializeField] protected Color _color = Color.white;
-    [SerializeField] protected Vector3 _scale = Vector3.one;
 
     public Color color
     {
         get { return _color; }
         set { _color = value; }
-    }
-
-    public Vector3 scale
-    {
-        get { return _scale; }
-        set { _scale = value; }
     }
 
     public tk2dSpriteCollectionData Collection
@@ -108,50 +99,15 @@ public class tk2dBaseSprite : MonoBehaviour
         set { collection = value; }
     }
 
-    public int spriteId
-    {
-        get { return _spriteId; }
-        set { _spriteId = Mathf.Clamp(value, 0, Math.Max(0, Collection.Count - 1)); }
-    }
-
     public tk2dSpriteDefinition CurrentSprite
     {
         get { return Collection.spriteDefinitions[Mathf.Clamp(_spriteId, 0, Collection.Count - 1)]; }
-    }
-
-    public int GetSpriteIdByName(string name)
-    {
-        return Collection.GetSpriteIdByName(name);
-    }
-
-    public void SetSprite(int newSpriteId)
-    {
-        spriteId = newSpriteId;
     }
 
     public bool SetSprite(string spriteName)
     {
         _spriteId = Collection.GetOrAddSpriteId(spriteName);
         return true;
-    }
-
-    public bool SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
-    {
-        Collection = newCollection;
-        return SetSprite(spriteName);
-    }
-
-    public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
-    {
-        Collection = newCollection;
-        SetSprite(newSpriteId);
-    }
-
-    /// <summary>Local bounds of the current sprite, scaled by <see cref="scale"/>.</summary>
-    public Bounds GetBounds()
-    {
-        Bounds b = CurrentSprite.GetBounds();
-        return new Bounds(Vector3.Scale(b.center, _scale), Vector3.Scale(b.size, _scale));
     }
 }
 
@@ -172,32 +128,14 @@ public class tk2dSlicedSprite : tk2dBaseSprite
     }
 }
 
-/// <summary>Stand-in for tk2dTextMesh: text and colour; Commit applies nothing (no drawing).</summary>
+/// <summary>Stand-in for tk2dTextMesh: colour only (no drawing).</summary>
 public class tk2dTextMesh : MonoBehaviour
 {
-    [SerializeField] string _text = "";
     [SerializeField] Color _color = Color.white;
-    [SerializeField] Vector3 _scale = Vector3.one;
-
-    public string text
-    {
-        get { return _text; }
-        set { _text = value ?? ""; }
-    }
 
     public Color color
     {
         get { return _color; }
         set { _color = value; }
-    }
-
-    public Vector3 scale
-    {
-        get { return _scale; }
-        set { _scale = value; }
-    }
-
-    public void Commit()
-    {
     }
 }

@@ -217,13 +217,6 @@ public class tk2dUIItem : MonoBehaviour
     public GameObject sendMessageTarget = null;
     public string SendMessageOnClickMethodName = "";
 
-    bool _isPressed;
-
-    void Awake()
-    {
-        _isPressed = false;
-    }
-
     void OnEnable()
     {
         _ = tk2dUIManager.Instance;
@@ -239,14 +232,12 @@ public class tk2dUIItem : MonoBehaviour
 
     internal void Press()
     {
-        _isPressed = true;
         if (OnDown != null) OnDown();
         if (OnDownUIItem != null) OnDownUIItem(this);
     }
 
     internal void Release(bool click)
     {
-        _isPressed = false;
         if (OnUp != null) OnUp();
         if (OnUpUIItem != null) OnUpUIItem(this);
         if (click)
@@ -337,7 +328,7 @@ public class tk2dUIDragItem : MonoBehaviour
 /// </summary>
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-    public enum Axes { XAxis, YAxis }
+    public enum Axes { XAxis }
 
     [SerializeField] float contentLength = 1f;
     [SerializeField] float visibleAreaLength = 1f;

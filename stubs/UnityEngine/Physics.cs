@@ -1,5 +1,5 @@
 // Stand-in for Unity's 3D physics queries: Collider/BoxCollider world bounds,
-// Physics.Raycast/RaycastAll/SphereCastAll (sorted by distance, layer masks, active enabled colliders
+// Physics.RaycastAll/SphereCastAll (sorted by distance, layer masks, active enabled colliders
 // only; as in Unity, rays skip colliders they start inside, sphere casts keep those they start in) and trigger
 // enter/exit each frame between overlapping colliders where one is a trigger
 // (OnTriggerEnter/OnTriggerExit(Collider) on the behaviours of both objects).
@@ -14,8 +14,6 @@ namespace UnityEngine
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        internal virtual float SphereRadius => -1f;
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
 
     public class BoxCollider : Collider
@@ -40,7 +38,6 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         public Collider collider => m_Collider;
-        public Transform transform => m_Collider?.transform;
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
@@ -48,7 +45,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2), AllLayers = -1, IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
         static IEnumerable<Collider> Colliders(int layerMask) =>
@@ -56,14 +53,7 @@ namespace UnityEngine
 
         internal static bool Hit(Collider c, Ray ray, out float distance)
         {
-            float r = c.SphereRadius;
-            if (r < 0f) return c.bounds.IntersectRay(ray, out distance);
-            var oc = ray.origin - c.bounds.center; float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
-            distance = 0f;
-            if (disc < 0f) return false;
-            float s = Mathf.Sqrt(disc);
-            distance = -b - s >= 0f ? -b - s : -b + s >= 0f ? 0f : -1f;
-            return distance >= 0f;
+            return c.bounds.IntersectRay(ray, out distance);
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -76,16 +66,6 @@ namespace UnityEngine
         }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => RaycastAll(ray, maxDistance, layerMask).Length > 0;
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var all = RaycastAll(ray, maxDistance, layerMask);
-            hitInfo = all.FirstOrDefault();
-            return all.Length > 0;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         /// <summary>A sphere swept along the ray: colliders whose bounds, grown by the radius, the ray crosses.</summary>
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -103,10 +83,6 @@ namespace UnityEngine
             SphereCastAll(new Ray(origin, direction), radius, maxDistance, layerMask);
         static bool Overlap(Collider a, Bounds ab, Collider b, Bounds bb)
         {
-            float ra = a.SphereRadius, rb = b.SphereRadius;
-            if (ra >= 0f && rb >= 0f) return (ab.center - bb.center).sqrMagnitude <= (ra + rb) * (ra + rb);
-            if (ra >= 0f) return bb.SqrDistance(ab.center) <= ra * ra;
-            if (rb >= 0f) return ab.SqrDistance(bb.center) <= rb * rb;
             return ab.Intersects(bb);
         }
 

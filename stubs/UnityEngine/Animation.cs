@@ -1,6 +1,6 @@
-// Stand-in for Unity's Animator (parameters, triggers, speed, the state last played; no state machine),
+// Stand-in for Unity's Animator (parameters, triggers, speed; no state machine),
 // ParticleSystem (play state and the main module as plain values; "alive" while playing and
-// for startLifetime after it stops or its duration ends; playOnAwake starts it when its object becomes active).
+// for startLifetime after its duration ends; playOnAwake starts it when its object becomes active).
 using System;
 using System.Collections.Generic;
 
@@ -9,27 +9,16 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-        int m_State; float m_StateStart;
         public float speed { get; set; } = 1f;
         public static int StringToHash(string name) { unchecked { int h = 23; foreach (var ch in name) h = h * 31 + ch; return h; } }
 
         T Get<T>(int id) => m_Params.TryGetValue(id, out var v) && v is T t ? t : default(T);
         public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
-        public void SetTrigger(int id) => m_Params[id] = true;
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => m_Params[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => m_Params[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => Play(StringToHash(stateName), layer, normalizedTime);
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; m_StateStart = Time.time - normalizedTime; }
     }
-
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
     public class ParticleSystem : Component
     {
@@ -60,10 +49,7 @@ namespace UnityEngine
             readonly ParticleSystem s;
             internal MainModule(ParticleSystem s) { this.s = s; }
             public float duration { get => s.m_Duration; set => s.m_Duration = value; }
-            public bool loop { get => s.m_Loop; set => s.m_Loop = value; }
             public bool playOnAwake { get => s.m_PlayOnAwake; set => s.m_PlayOnAwake = value; }
-            public MinMaxCurve startLifetime { get => s.m_StartLifetime; set => s.m_StartLifetime = value; }
-            public MinMaxCurve startDelay { get => s.m_StartDelay; set => s.m_StartDelay = value; }
             public MinMaxGradient startColor { get => s.m_StartColor; set => s.m_StartColor = value; }
         }
 
@@ -83,32 +69,16 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public bool enableEmission { get => m_Emission; set => m_Emission = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public Color startColor { get => m_StartColor.color; set => m_StartColor = value; }
         public float startLifetime { get => m_StartLifetime.constant; set => m_StartLifetime = value; }
 
         float EmitEnd => m_StoppedAt >= 0f ? m_StoppedAt : m_Loop ? float.PositiveInfinity : m_PlayedAt + m_StartDelay.constant + m_Duration;
         public bool isPlaying => m_PlayedAt >= 0f && m_PausedAt < 0f && Time.time < EmitEnd + m_StartLifetime.constantMax;
         public bool isEmitting => m_PlayedAt >= 0f && m_PausedAt < 0f && Time.time < EmitEnd && m_Emission;
         public bool isPaused => m_PausedAt >= 0f;
-        public bool isStopped => !isPlaying && !isPaused;
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) { if (p.m_PausedAt >= 0f && p.m_PlayedAt >= 0f) { p.m_PlayedAt += Time.time - p.m_PausedAt; p.m_PausedAt = -1f; } else if (!p.isEmitting) { p.m_PlayedAt = Time.time; p.m_StoppedAt = -1f; p.m_PausedAt = -1f; } } }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-        {
-            foreach (var p in Systems(withChildren))
-            {
-                if (p.m_PlayedAt < 0f) continue;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.m_PlayedAt = -1f;
-                else if (p.m_StoppedAt < 0f) p.m_StoppedAt = Mathf.Min(Time.time, p.EmitEnd);
-                p.m_PausedAt = -1f;
-            }
-        }
-        public void Pause(bool withChildren = true) { foreach (var p in Systems(withChildren)) if (p.isPlaying) p.m_PausedAt = Time.time; }
-        public void Clear(bool withChildren = true) { foreach (var p in Systems(withChildren)) if (p.m_StoppedAt >= 0f || !p.m_Loop) p.m_PlayedAt = -1f; }
-        public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) { foreach (var p in Systems(withChildren)) if (p.isPlaying || p.isPaused) return true; return false; }
     }
 }

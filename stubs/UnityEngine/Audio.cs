@@ -54,7 +54,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
@@ -62,15 +61,8 @@ namespace UnityEngine
         float Length => clip == null ? 0f : clip.length / Mathf.Max(Mathf.Abs(pitch), 1e-4f);
         /// <summary>True from Play until the clip's length has passed in engine time (forever when looping).</summary>
         public bool isPlaying => m_StartedAt >= 0f && m_PausedAt < 0f && clip != null && (loop || Elapsed < Length) && gameObject.activeInHierarchy && enabled;
-        public float time
-        {
-            get { if (m_StartedAt < 0f || clip == null) return 0f; float t = Elapsed * Mathf.Abs(pitch); return loop && clip.length > 0f ? t % clip.length : Mathf.Min(t, clip.length); }
-            set { if (m_StartedAt >= 0f) m_StartedAt = (m_PausedAt >= 0f ? m_PausedAt : Time.time) - value / Mathf.Max(Mathf.Abs(pitch), 1e-4f); }
-        }
         public void Play() { m_StartedAt = Time.time; m_PausedAt = -1f; }
         public void Stop() { m_StartedAt = -1f; m_PausedAt = -1f; }
-        public void Pause() { if (m_StartedAt >= 0f && m_PausedAt < 0f) m_PausedAt = Time.time; }
-        public void UnPause() { if (m_PausedAt >= 0f) { m_StartedAt += Time.time - m_PausedAt; m_PausedAt = -1f; } }
     }
 }
 
@@ -85,7 +77,6 @@ namespace UnityEngine.Audio
     {
         readonly List<AudioMixerGroup> m_Groups = new List<AudioMixerGroup>();
         readonly Dictionary<string, float> m_Exposed = new Dictionary<string, float>();
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         internal static AudioMixer FromJson(string json)
         {

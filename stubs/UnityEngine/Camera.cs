@@ -14,7 +14,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
@@ -25,7 +24,6 @@ namespace UnityEngine
 
         static Camera[] Enabled => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
         public static Camera main { get { var all = Enabled; return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault(); } }
-        public static Camera[] allCameras => Enabled;
 
         float HalfHeight(float z) => orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 

@@ -222,7 +222,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
+            var c = new Coroutine { m_Owner = owner, m_Method = method };
             c.m_Stack.Add(routine);
             s_Coroutines.Add(c);
             Advance(c);

@@ -27,8 +27,6 @@ namespace UnityEngine
             foreach (var t in components) AddComponent(t);
         }
 
-        /// <summary>Stand-in only: true for prefab assets built inside Prefabs.Building().</summary>
-        public bool isAsset => m_Asset;
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public int layer { get; set; }
@@ -78,8 +76,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t && Live(c)) return t; return default(T); }
         public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c) && Live(c)) return c; return null; }
         public T[] GetComponents<T>() => m_Components.Where(Live).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type type) => m_Components.Where(c => Live(c) && type.IsInstanceOfType(c)).ToArray();
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -94,13 +90,10 @@ namespace UnityEngine
                 if (includeInactive || t.m_GameObject.activeInHierarchy) yield return t.m_GameObject;
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.GetComponent<T>(); if (c != null) return c; } return default(T); }
         public Component GetComponentInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) { foreach (var g in SelfAndAncestors(includeInactive)) { var c = g.GetComponent<T>(); if (c != null) return c; } return default(T); }
 
@@ -117,5 +110,5 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { RequireReceiver = 0 }
 }

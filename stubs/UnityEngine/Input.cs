@@ -1,19 +1,14 @@
 // Stand-in for Unity's UnityEngine.Input (fed by the host or a test through the stand-in-only Set* methods;
 // Down/Up edges are computed per frame by EngineLoop), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -34,12 +29,8 @@ namespace UnityEngine
         public static Vector3 mousePosition => s_Mouse;
         public static bool GetMouseButton(int button) => s_Held[button];
         public static bool GetMouseButtonDown(int button) => s_Down[button];
-        public static bool GetMouseButtonUp(int button) => s_Up[button];
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_KeyDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeyUp.Contains(key);
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => s_Touches.ToArray();
         public static Touch GetTouch(int index) => s_Touches[index];
 
         /// <summary>Stand-in only: the pointer position in screen pixels.</summary>
@@ -90,13 +81,10 @@ namespace UnityEngine
     /// <summary>The on-screen keyboard: Open returns an object whose text/active/status a test sets.</summary>
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
+        public enum Status { Visible = 0, Done = 1 }
         public string text { get; set; }
         public bool active { get; set; }
         public Status status { get; set; }
-        public bool wasCanceled => status == Status.Canceled;
-        public bool done => status == Status.Done;
-        public static bool visible => Last != null && Last.active;
         /// <summary>Stand-in only: the keyboard opened last.</summary>
         public static TouchScreenKeyboard Last { get; private set; }
         internal static void Reset() => Last = null;

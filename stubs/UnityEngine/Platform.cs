@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage
     {
         Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8, Dutch = 9,
@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         static string s_DataPath;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
         public static string version => "1.0";
         public static string identifier => "com.game.cats";
         public static string productName => "Game";
@@ -65,10 +64,8 @@ namespace UnityEngine
         /// <summary>Stand-in only: URLs passed to OpenURL, oldest first.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
         public static event Action<string, string, LogType> logMessageReceived;
-        public static event Action quitting;
 
         public static void OpenURL(string url) => OpenedURLs.Add(url);
-        public static void Quit() { quitting?.Invoke(); EngineLoop.Quit(); }
 
         /// <summary>Stand-in only.</summary>
         public static void SetPersistentDataPath(string path) { Directory.CreateDirectory(path); s_DataPath = path; PlayerPrefs.ResetMemory(false); }
@@ -91,7 +88,7 @@ namespace UnityEngine
         public static string operatingSystem => "Android OS 10 / API-29";
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
@@ -107,16 +104,11 @@ namespace UnityEngine
             else Console.Error.WriteLine((type == LogType.Warning ? "Warning: " : "Error: ") + text);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
     }
 }
 

@@ -14,7 +14,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene : IEquatable<Scene>
     {
@@ -23,11 +23,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
         public int handle => m_Handle;
         public string name => m_Handle == DontDestroyHandle ? "DontDestroyOnLoad" : SceneManager.s_Names.TryGetValue(m_Handle, out var n) ? n : null;
-        public bool isLoaded => m_Handle == DontDestroyHandle || m_Handle == SceneManager.s_Active.m_Handle;
-        public bool IsValid() => m_Handle != 0;
         public GameObject[] GetRootGameObjects() => EngineLoop.Roots(m_Handle).ToArray();
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Transform: parent chain with full position/rotation/scale composition,
 // local and world values, SetParent(worldPositionStays), children (GetChild, enumeration, Find),
-// TransformPoint/InverseTransformPoint/TransformDirection, Translate, Rotate, RotateAround.
+// TransformPoint/InverseTransformPoint, Rotate, RotateAround.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -33,7 +33,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
         static float Inv(float f) => f == 0f ? 0f : 1f / f;
@@ -49,11 +48,7 @@ namespace UnityEngine
             var local = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
             return Vector3.Scale(Inv(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             var q = Quaternion.Euler(eulers);

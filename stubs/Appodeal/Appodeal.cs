@@ -13,7 +13,7 @@ namespace AppodealAds.Unity.Api
 {
     public class Appodeal
     {
-        public enum LogLevel { None, Debug, Verbose }
+        public enum LogLevel { None, Verbose }
 
         public const int INTERSTITIAL = 3;
         public const int BANNER = 4;

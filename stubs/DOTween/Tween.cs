@@ -447,7 +447,7 @@ namespace DG.Tweening.Core
 namespace DG.Tweening.Plugins.Options
 {
     public struct NoOptions { }
-    public struct FloatOptions { public bool snapping; }
+    public struct FloatOptions { }
     public struct ColorOptions { public bool alphaOnly; }
     public struct VectorOptions { public AxisConstraint axisConstraint; public bool snapping; }
     public struct QuaternionOptions { public RotateMode rotateMode; }

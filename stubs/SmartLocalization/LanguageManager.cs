@@ -33,7 +33,6 @@ namespace SmartLocalization
             }
         }
 
-        public static bool HasInstance => _instance != null;
 
         public event Action<LanguageManager> OnChangeLanguage;
 

@@ -30,17 +30,11 @@ namespace TMPro
         TMP_TextInfo _textInfo;
         bool _dirty = true;
         float _renderedHeight;
-        float _renderedWidth;
 
         public string text
         {
             get { return m_text; }
             set { if (m_text != value) { m_text = value ?? ""; _dirty = true; } }
-        }
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
         }
 
         public Color color
@@ -73,29 +67,14 @@ namespace TMPro
             set { m_maxVisibleCharacters = value; }
         }
 
-        public bool richText
-        {
-            get { return m_isRichText; }
-            set { m_isRichText = value; _dirty = true; }
-        }
-
         /// <summary>Height of the laid-out lines in world units (0 for empty text).</summary>
         public float renderedHeight { get { Rebuild(false); return _renderedHeight; } }
-
-        public float renderedWidth { get { Rebuild(false); return _renderedWidth; } }
 
         public TMP_TextInfo textInfo { get { Rebuild(false); return _textInfo; } }
 
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
             Rebuild(true);
-        }
-
-        /// <summary>Copies textInfo's vertex arrays to the meshes.</summary>
-        public void UpdateVertexData()
-        {
-            TMP_MeshInfo[] meshes = textInfo.meshInfo;
-            for (int i = 0; i < meshes.Length; i++) meshes[i].mesh.vertices = meshes[i].vertices;
         }
 
         /// <summary>Takes <paramref name="mesh"/> as the geometry of sub-mesh <paramref name="index"/>.</summary>
@@ -152,11 +131,9 @@ namespace TMPro
             info.characterInfo = new TMP_CharacterInfo[chars.Count];
             info.lineInfo = lines.ToArray();
             var vertices = new List<Vector3>();
-            _renderedWidth = 0f;
             for (int l = 0; l < lines.Count; l++)
             {
                 TMP_LineInfo line = lines[l];
-                _renderedWidth = Mathf.Max(_renderedWidth, line.width);
                 float x = (h & 4) != 0 ? -line.width : (h & 2) != 0 || (h & 32) != 0 ? -line.width / 2f : 0f;
                 float yTop = top - l * lineHeight, yBottom = yTop - em;
                 for (int i = line.firstCharacterIndex; i <= line.lastCharacterIndex; i++, x += advance)

@@ -26,7 +26,6 @@ namespace Zenject
     public class ZenjectException : Exception
     {
         public ZenjectException(string message) : base(message) { }
-        public ZenjectException(string message, Exception inner) : base(message, inner) { }
     }
 
     public interface IInitializable { void Initialize(); }

@@ -22,12 +22,6 @@ namespace Zenject
             set => _monoInstallers = value.ToList();
         }
 
-        public List<MonoInstaller> MonoInstallers
-        {
-            get => _monoInstallers;
-            set => _monoInstallers = value;
-        }
-
         public abstract DiContainer Container { get; }
 
         protected void InstallInstallers(DiContainer container)
@@ -52,8 +46,6 @@ namespace Zenject
 
         public override DiContainer Container => _container;
 
-        public static bool HasInstance => _instance != null;
-
         public static ProjectContext Instance
         {
             get
@@ -62,8 +54,6 @@ namespace Zenject
                 return _instance;
             }
         }
-
-        public void EnsureIsInitialized() { }
 
         static void InstantiateAndInitialize()
         {
@@ -128,7 +118,7 @@ namespace Zenject
 
     public class ZenjectBinding : MonoBehaviour
     {
-        public enum BindTypes { Self, AllInterfaces, AllInterfacesAndSelf, BaseType }
+        public enum BindTypes { Self, AllInterfaces, BaseType }
 
         [SerializeField] Component[] _components = new Component[0];
         [SerializeField] string _identifier = string.Empty;

@@ -137,8 +137,6 @@ namespace Zenject
         public DiContainer() { }
         public DiContainer(DiContainer parentContainer) { _parent = parentContainer; }
 
-        public DiContainer ParentContainer => _parent;
-
         /// <summary>Where new game objects go when no parent is given (the project context's transform).</summary>
         public Transform DefaultParent { get; set; }
 
@@ -320,7 +318,6 @@ namespace Zenject
 
         // ---- instantiation ----
 
-        public T Instantiate<T>() => (T)Instantiate(typeof(T), null);
         public T Instantiate<T>(IEnumerable<object> extraArgs) => (T)Instantiate(typeof(T), extraArgs);
         public object Instantiate(Type concreteType, IEnumerable<object> extraArgs) => InstantiateInternal(concreteType, ArgList(extraArgs), null);
 
@@ -329,7 +326,7 @@ namespace Zenject
             if (type.IsAbstract || type.IsInterface)
                 throw new ZenjectException($"Unable to instantiate abstract type or interface '{type}': bind it To a concrete type");
             if (typeof(Component).IsAssignableFrom(type))
-                throw new ZenjectException($"'{type}' is a component: use FromNewComponentOnNewGameObject, FromComponentInNewPrefab or InstantiateComponent");
+                throw new ZenjectException($"'{type}' is a component: use FromNewComponentOnNewGameObject or FromComponentInNewPrefab");
             object obj;
             if (typeof(ScriptableObject).IsAssignableFrom(type)) obj = ScriptableObject.CreateInstance(type);
             else
@@ -383,11 +380,7 @@ namespace Zenject
 
         public T InstantiatePrefabForComponent<T>(Object prefab) => (T)InstantiatePrefabForComponent(typeof(T), prefab, null, null);
         public T InstantiatePrefabForComponent<T>(Object prefab, IEnumerable<object> extraArgs) => (T)InstantiatePrefabForComponent(typeof(T), prefab, null, extraArgs);
-        public T InstantiatePrefabForComponent<T>(Object prefab, Transform parentTransform) => (T)InstantiatePrefabForComponent(typeof(T), prefab, parentTransform, null);
-        public T InstantiatePrefabForComponent<T>(Object prefab, Transform parentTransform, IEnumerable<object> extraArgs) => (T)InstantiatePrefabForComponent(typeof(T), prefab, parentTransform, extraArgs);
 
-        public T InstantiatePrefabResourceForComponent<T>(string resourcePath) => InstantiatePrefabResourceForComponent<T>(resourcePath, null, null);
-        public T InstantiatePrefabResourceForComponent<T>(string resourcePath, IEnumerable<object> extraArgs) => InstantiatePrefabResourceForComponent<T>(resourcePath, null, extraArgs);
         public T InstantiatePrefabResourceForComponent<T>(string resourcePath, Transform parentTransform, IEnumerable<object> extraArgs) =>
             (T)InstantiatePrefabForComponent(typeof(T), LoadPrefab(resourcePath), parentTransform, extraArgs);
 
@@ -412,9 +405,6 @@ namespace Zenject
         }
 
         /// <summary>Adds the component with its object switched off, so it is injected before Awake.</summary>
-        public Component InstantiateComponent(Type componentType, GameObject gameObject, IEnumerable<object> extraArgs) =>
-            InstantiateComponent(componentType, gameObject, extraArgs, null);
-
         internal Component InstantiateComponent(Type componentType, GameObject gameObject, IEnumerable<object> extraArgs, Action<object> onAdded)
         {
             var wasActive = gameObject.activeSelf;

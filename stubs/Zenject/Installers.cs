@@ -11,23 +11,16 @@ namespace Zenject
 
         protected DiContainer Container => _container;
 
-        public virtual bool IsEnabled => true;
-
         public abstract void InstallBindings();
     }
 
-    public abstract class Installer : InstallerBase { }
-
     public abstract class Installer<TDerived> : InstallerBase where TDerived : Installer<TDerived>
     {
-        public static void Install(DiContainer container) => container.Install<TDerived>();
     }
 
     public class MonoInstaller : MonoBehaviour
     {
         [Inject] protected DiContainer Container { get; set; }
-
-        public virtual bool IsEnabled => enabled;
 
         public virtual void InstallBindings() { throw new System.NotImplementedException(); }
     }

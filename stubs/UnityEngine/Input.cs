@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Input (fed by the host or a test through the stand-in-only Set* methods;
-// Down/Up edges are computed per frame by EngineLoop), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
+// Down edges are computed per frame by EngineLoop), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,9 +21,9 @@ namespace UnityEngine
     public static class Input
     {
         static Vector3 s_Mouse;
-        static readonly bool[] s_Held = new bool[3], s_Pressed = new bool[3], s_Released = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
+        static readonly bool[] s_Held = new bool[3], s_Pressed = new bool[3], s_Down = new bool[3];
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeyPressed = new HashSet<KeyCode>(), s_KeyReleased = new HashSet<KeyCode>();
-        static HashSet<KeyCode> s_KeyDown = new HashSet<KeyCode>(), s_KeyUp = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_KeyDown = new HashSet<KeyCode>();
         static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition => s_Mouse;
@@ -35,11 +35,10 @@ namespace UnityEngine
 
         /// <summary>Stand-in only: the pointer position in screen pixels.</summary>
         public static void SetMousePosition(Vector3 position) { s_Mouse = position; }
-        /// <summary>Stand-in only: press/release; a press and release before the next frame both show in it.</summary>
+        /// <summary>Stand-in only: press/release; a press released before the next frame still shows in it.</summary>
         public static void SetMouseButton(int button, bool down)
         {
             if (down && !s_Held[button]) s_Pressed[button] = true;
-            if (!down && s_Held[button]) s_Released[button] = true;
             s_Held[button] = down;
         }
         public static void SetKey(KeyCode key, bool down)
@@ -62,16 +61,16 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            for (int i = 0; i < 3; i++) { s_Down[i] = s_Pressed[i]; s_Up[i] = s_Released[i]; s_Pressed[i] = s_Released[i] = false; }
-            s_KeyDown = new HashSet<KeyCode>(s_KeyPressed); s_KeyUp = new HashSet<KeyCode>(s_KeyReleased);
+            for (int i = 0; i < 3; i++) { s_Down[i] = s_Pressed[i]; s_Pressed[i] = false; }
+            s_KeyDown = new HashSet<KeyCode>(s_KeyPressed);
             s_KeyPressed.Clear(); s_KeyReleased.Clear();
         }
 
         internal static void Reset()
         {
             s_Mouse = Vector3.zero;
-            for (int i = 0; i < 3; i++) s_Held[i] = s_Pressed[i] = s_Released[i] = s_Down[i] = s_Up[i] = false;
-            s_Keys.Clear(); s_KeyPressed.Clear(); s_KeyReleased.Clear(); s_KeyDown.Clear(); s_KeyUp.Clear();
+            for (int i = 0; i < 3; i++) s_Held[i] = s_Pressed[i] = s_Down[i] = false;
+            s_Keys.Clear(); s_KeyPressed.Clear(); s_KeyReleased.Clear(); s_KeyDown.Clear();
             s_Touches = new Touch[0];
         }
     }

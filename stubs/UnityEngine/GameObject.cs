@@ -61,8 +61,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+                if (rc.m_Type0 != null && !rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (type == typeof(Transform)) return m_Transform;
             var c = (Component)Activator.CreateInstance(type, true);
             JsonUtility.FillDefaults(c);

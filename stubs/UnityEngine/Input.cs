@@ -22,7 +22,7 @@ namespace UnityEngine
     {
         static Vector3 s_Mouse;
         static readonly bool[] s_Held = new bool[3], s_Pressed = new bool[3], s_Down = new bool[3];
-        static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeyPressed = new HashSet<KeyCode>(), s_KeyReleased = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_KeyPressed = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_KeyDown = new HashSet<KeyCode>();
         static Touch[] s_Touches = new Touch[0];
 
@@ -44,7 +44,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down)
         {
             if (down && s_Keys.Add(key)) s_KeyPressed.Add(key);
-            if (!down && s_Keys.Remove(key)) s_KeyReleased.Add(key);
+            if (!down) s_Keys.Remove(key);
         }
         /// <summary>
         /// Stand-in only: the touches seen from the next frame on (phases as given). As Unity's
@@ -63,14 +63,14 @@ namespace UnityEngine
         {
             for (int i = 0; i < 3; i++) { s_Down[i] = s_Pressed[i]; s_Pressed[i] = false; }
             s_KeyDown = new HashSet<KeyCode>(s_KeyPressed);
-            s_KeyPressed.Clear(); s_KeyReleased.Clear();
+            s_KeyPressed.Clear();
         }
 
         internal static void Reset()
         {
             s_Mouse = Vector3.zero;
             for (int i = 0; i < 3; i++) s_Held[i] = s_Pressed[i] = s_Down[i] = false;
-            s_Keys.Clear(); s_KeyPressed.Clear(); s_KeyReleased.Clear(); s_KeyDown.Clear();
+            s_Keys.Clear(); s_KeyPressed.Clear(); s_KeyDown.Clear();
             s_Touches = new Touch[0];
         }
     }

@@ -139,8 +139,7 @@ namespace Zenject
                 var t = component.GetType();
                 var contracts = _bindType == BindTypes.Self ? new[] { t }
                     : _bindType == BindTypes.BaseType ? new[] { t.BaseType }
-                    : _bindType == BindTypes.AllInterfaces ? t.GetInterfaces()
-                    : t.GetInterfaces().Concat(new[] { t }).ToArray();
+                    : t.GetInterfaces();
                 container.Bind(contracts).WithId(id).FromInstance(component);
             }
         }

@@ -66,11 +66,9 @@ public class ChooseCharacterTests : EngineTest
         EngineLoop.Run(1f);
         GameplayCharacterController moved = Assert.Single(cats, c => ShelfOf(c) != before[c.Character]);
         Assert.NotEqual(CharacterID.Korzik, moved.Character);
+        Assert.False(Button(before[moved.Character]).Collider.enabled);
         Assert.True(EngineLoop.RunUntil(() => !moved.InMoveBetweenShelves, 20f));
         Assert.True(Button(ShelfOf(moved)).Collider.enabled);
-        // The left shelf's button is off, unless the next 10 s walk has already brought a cat there.
-        ChooseCharacterShelf left = before[moved.Character];
-        Assert.Equal(cats.Any(c => ShelfOf(c) == left), Button(left).Collider.enabled);
     }
 
     [Fact]
@@ -79,8 +77,7 @@ public class ChooseCharacterTests : EngineTest
         StartHall(FinishCycle);
         // Ads cat: BuyFullVersion with its shelf, character and the buy-and-reward purpose; declining moves it.
         GameplayCharacterController lapa = Cat(CharacterID.Lapa);
-        ChooseCharacterShelf lapaShelf = ShelfOf(lapa);
-        TapShelfButton(lapaShelf);
+        ChooseCharacterShelf lapaShelf = TapShelfButton(lapa);
         PopupBuyFullVersion popup = Find<PopupBuyFullVersion>();
         Assert.True(On(popup, "FormReward"));
         Decline();
@@ -89,8 +86,7 @@ public class ChooseCharacterTests : EngineTest
 
         // InApp cat: BuyFullVersion to buy; declining walks it out through the door.
         GameplayCharacterController sazhik = Cat(CharacterID.Sazhik);
-        TapShelfButton(ShelfOf(sazhik));
-        ChooseCharacterShelf sazhikShelf = ShelfOf(sazhik);
+        ChooseCharacterShelf sazhikShelf = TapShelfButton(sazhik);
         popup = Find<PopupBuyFullVersion>();
         Assert.True(On(popup, "FormBuy"));
         Decline();
@@ -105,9 +101,7 @@ public class ChooseCharacterTests : EngineTest
         Assert.True(_items[0].Collider.enabled);
 
         // Free cat: the shop opens with the character and its shelf's category.
-        ChooseCharacterShelf korzikShelf = ShelfOf(Cat(CharacterID.Korzik));
-        CategoryIDs category = korzikShelf.Category;
-        TapShelfButton(korzikShelf);
+        CategoryIDs category = TapShelfButton(Cat(CharacterID.Korzik)).Category;
         Assert.Equal(CharacterID.Korzik, GameSettings.Character);
         Assert.Equal(category, GameSettings.StartShelfCategory);
         Assert.True(Loaded(LevelId.Shop));
@@ -174,7 +168,7 @@ public class ChooseCharacterTests : EngineTest
         });
         GameplayCharacterController sazhik = Assert.Single(Cats());
         Assert.Equal(CharacterID.Sazhik, sazhik.Character);
-        TapShelfButton(ShelfOf(sazhik));
+        TapShelfButton(sazhik);
         Decline();
         Assert.True(Cycle.ShouldUnlockSomething);
         Assert.True(EngineLoop.RunUntil(() => Find<PopupUnlockShelf>() != null, 40f));
@@ -300,13 +294,18 @@ public class ChooseCharacterTests : EngineTest
         return Mathf.Clamp01((x - _scroll.VisibleAreaLength / 2) / (_scroll.ContentLength - _scroll.VisibleAreaLength));
     }
 
-    /// <summary>Waits for no cat walking (a walking cat's button is off), swipes the shelf into view, taps its button.</summary>
-    private void TapShelfButton(ChooseCharacterShelf shelf)
+    /// <summary>
+    /// Waits for no cat walking (a walking cat's button is off; the hall sends one every 10 s), swipes
+    /// the cat's shelf into view, taps its button and returns that shelf.
+    /// </summary>
+    private ChooseCharacterShelf TapShelfButton(GameplayCharacterController cat)
     {
-        Assert.True(EngineLoop.RunUntil(() => Cats().All(c => !c.InMoveBetweenShelves), 20f));
+        Assert.True(EngineLoop.RunUntil(() => Cats().All(c => !c.InMoveBetweenShelves) && Button(ShelfOf(cat)).Collider.enabled, 60f));
+        ChooseCharacterShelf shelf = ShelfOf(cat);
         _scroll.Value = Centred(shelf.transform);
         Tap(_camera, Button(shelf).transform.position);
         EngineLoop.RunFrames(3);
+        return shelf;
     }
 
     private static GameObject Sprite(GameObject parent, string name)

@@ -80,11 +80,16 @@ namespace SoundsFramework
             _audioSource.volume = Mathf.Clamp01(volume) * _volume;
         }
 
+        /// <summary>
+        /// The level SetVolume last set, before the item volume scales it.
+        /// </summary>
+        private float RelativeVolume => _volume > 0 ? _audioSource.volume / _volume : 0;
+
         private void Stop(float time)
         {
             // Fades from the current level to silent over the given time, then stops and returns
             // to the pool; negative times become zero.
-            DOTween.To(() => _volume > 0 ? _audioSource.volume / _volume : 0, SetVolume, 0, Mathf.Clamp(time, 0f, float.MaxValue))
+            DOTween.To(() => RelativeVolume, SetVolume, 0, Mathf.Clamp(time, 0f, float.MaxValue))
                 .OnComplete(() =>
                 {
                     _audioSource.Stop();
@@ -159,7 +164,7 @@ namespace SoundsFramework
             if ((keyType == SoundKeyType.key && key == SoundKey)
                 || (keyType == SoundKeyType.tag && key == SoundTag))
             {
-                DOTween.To(() => _volume > 0 ? _audioSource.volume / _volume : 0, SetVolume, volume, time);
+                DOTween.To(() => RelativeVolume, SetVolume, volume, time);
             }
         }
     }

@@ -203,9 +203,17 @@ public class BaseCharacterController : MonoBehaviour
             
             mouthBase.SetAlpha(0f,0.1f);
             mouthHappy.SetAlpha(1f,0.1f);
+            if (mouthSad != null)
+            {
+                mouthSad.SetAlpha(0f,0.1f);
+            }
             
             eyesBase.SetAlpha(0f,0.1f);
             eyesHappy.SetAlpha(1f,0.1f);
+            if (eyesSad != null)
+            {
+                eyesSad.SetAlpha(0f,0.1f);
+            }
             pupils.ForEach(a=>a.PLookHappy());
         }
     }
@@ -219,9 +227,11 @@ public class BaseCharacterController : MonoBehaviour
             StopBlink();
             
             mouthBase.SetAlpha(0f,0.1f);
+            mouthHappy.SetAlpha(0f,0.1f);
             mouthSad.SetAlpha(1f,0.1f);
             
             eyesBase.SetAlpha(0f,0.1f);
+            eyesHappy.SetAlpha(0f,0.1f);
             eyesSad.SetAlpha(1f,0.1f);
             
             pupils.ForEach(a=>a.PLookSad());

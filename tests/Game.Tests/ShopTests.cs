@@ -354,6 +354,13 @@ public class ShopTests : EngineTest
         karamelka.StandHappy(false);
         EngineLoop.Run(2.5f);
         Assert.Equal(new[] { 1f, 1f, 0f }, new[] { "EyesHappy", "MouthHappy", "MouthBase" }.Select(f => Part(karamelka, f).color.a));
+        // Straight from one mood to the other: only the new face shows.
+        karamelka.StandSad(false);
+        EngineLoop.Run(0.3f);
+        Assert.Equal(new[] { 1f, 1f, 0f, 0f }, new[] { "EyesSad", "MouthSad", "EyesHappy", "MouthHappy" }.Select(f => Part(karamelka, f).color.a));
+        karamelka.StandHappy(false);
+        EngineLoop.Run(0.3f);
+        Assert.Equal(new[] { 1f, 1f, 0f, 0f }, new[] { "EyesHappy", "MouthHappy", "EyesSad", "MouthSad" }.Select(f => Part(karamelka, f).color.a));
 
         // Walk flags on the animator.
         korzik.StartWalk(3f);

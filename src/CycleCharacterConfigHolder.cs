@@ -79,6 +79,9 @@ public class CycleCharacterConfigHolder : ScriptableObject
 
         if (_gameplayCycleSavedData.Value == emptyCycleSavedData)
         {
+            // An empty round stands in while round 0 is built, so a generated one leaves no
+            // customer out and does not load again.
+            _currentGameplayCycle = new GameplayCycle();
             _currentGameplayCycle = GetNewCycle(0);
         }
         else

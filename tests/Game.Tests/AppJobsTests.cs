@@ -139,6 +139,10 @@ public class AppJobsTests : EngineTest
             camera.transform.position = new Vector3(0, 0, -10);
             Button<ButtonPlay>("ButtonPlay");
         });
+        // With nothing saved and no predefined round 0, the first round is generated: one free, three ad, one paid.
+        CycleCharacterConfigHolder generated = ScriptableObject.CreateInstance<CycleCharacterConfigHolder>().Set("_predefinedCycles", new List<GameplayCycle>());
+        Project.Inject(generated);
+        Assert.Equal(5, generated.CurrentGameplayCycle.CycleCharactersConfig.Count);
         List<CycleCharacterConfig> cycle = Resolve<CycleCharacterConfigHolder>().CurrentGameplayCycle.CycleCharactersConfig;
         LevelChanger levels = Resolve<LevelChanger>();
         Func<LevelId> tapPlay = () =>

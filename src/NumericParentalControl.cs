@@ -47,7 +47,8 @@ public class NumericParentalControl : IParentalControl
 
     public void ControlTransition(Action transition, Action parentalControl)
     {
-        transition?.Invoke();
+        Transition = transition;
+        parentalControl?.Invoke();
     }
 
     public void PickNumber(int number)

@@ -488,6 +488,11 @@ public class AppJobsTests : EngineTest
         {
             foreach (int digit in digits) Click(GameObject.Find("Digit" + digit).transform);
         };
+        // A guarded transition shows the gate and waits for the continue button.
+        bool gateShown = false, passed = false;
+        Resolve<IParentalControl>().ControlTransition(() => passed = true, () => gateShown = true);
+        Assert.True(gateShown);
+        Assert.False(passed);
         Assert.False(next.enabled);
         Assert.True(GameObject.Find("ParentalGate/Continue/Locked").activeSelf);
 
@@ -503,6 +508,8 @@ public class AppJobsTests : EngineTest
         Assert.True(GameObject.Find("ParentalGate/Continue/Unlocked").activeSelf);
         Assert.False(GameObject.Find("ParentalGate/Continue/Locked").activeSelf);
         Assert.True(Enumerable.Range(0, 10).All(d => !GameObject.Find("Digit" + d).GetComponent<Collider>().enabled));
+        Click(next.transform);
+        Assert.True(passed);
 
         // The gate met again (same project-wide control) needs all three digits once more.
         LoadLevel(LevelId.MainMenu);

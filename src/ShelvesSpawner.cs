@@ -28,6 +28,8 @@ public class ShelvesSpawner : SimpleSpawner
 
     public override void Pregenerate()
     {
+        // The row starts at the shelf the character was chosen at, when it was chosen at one.
+        _firstShelfSpawn = GameSettings.StartShelfCategory != Shopping.Categories.CategoryIDs.None;
         base.Pregenerate();
     }
 

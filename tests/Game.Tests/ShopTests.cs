@@ -307,7 +307,11 @@ public class ShopTests : EngineTest
         Assert.Contains("\"_state\":4", PlayerPrefs.GetString("Common.GameplayCycleData".EncryptToBase64()));
 
         // Back in the shop the same list comes back: the bought item in the basket, the next one active.
+        // The row starts at the shelf the character was chosen at.
+        CategoryIDs chosenAt = Enum.Parse<CategoryIDs>(saved.Split(',')[2].Split('/')[0]);
+        GameSettings.StartShelfCategory = chosenAt;
         LoadLevel(LevelId.Shop);
+        Assert.Equal(chosenAt, Object.FindObjectsOfType<BaseShelf>().OrderBy(s => s.transform.position.x).First().Category);
         List<ShoppingListProduct> list = Controller.ShoppingList;
         Assert.Equal(saved, string.Join(",", list.Select(p => p.Category + "/" + p.ProductID)));
         Assert.Equal(new[] { ProductStatus.Bought, ProductStatus.Active }, list.Take(2).Select(p => p.Status));

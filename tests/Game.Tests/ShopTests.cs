@@ -286,6 +286,10 @@ public class ShopTests : EngineTest
         Assert.Contains("\"_state\":2", PlayerPrefs.GetString("Common.GameplayCycleData".EncryptToBase64()));
         Assert.Equal(1, GameSettings.CompleteShoppingCycles);
         Assert.Equal(6, PlayerPrefs.GetInt("ProductsCount"));
+
+        // A product with no preview art is left off a new list.
+        GameplayConfig config = Resolve<GameplayConfig>().Set("_productPreviews", new List<BaseProductPreview>());
+        Assert.Empty(config.GetNewShoppingList(11));
     }
 
     [Fact]

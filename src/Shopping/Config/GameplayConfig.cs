@@ -50,10 +50,10 @@ namespace Shopping.Config
                 BaseProductPreview preview = _productPreviews.Find(preview => preview.Category == obj.Category && preview.ProductIDValue == obj.ProductID);
                 BaseBasketProduct basketProductPrefab = _basketProducts.Find(basketProductPrefab => basketProductPrefab.Category == obj.Category && basketProductPrefab.ProductIDValue == obj.ProductID);
 
-                // Missing art is only logged; the Instantiate below still runs with the missing
-                // prefab.
+                // Missing art is logged and the product is left off the list.
                 if (preview == null) Debug.Log($"<color=red>Null preview for category {obj.Category}, product {obj.ProductID}</color>");
                 if (basketProductPrefab == null) Debug.Log($"<color=red>Null basket product for category {obj.Category}, product {obj.ProductID}</color>");
+                if (preview == null || basketProductPrefab == null) return;
 
 
                 // Two separate preview copies, since the panel and the speech bubble each show

@@ -222,6 +222,7 @@ public class ShopTests : EngineTest
         Assert.Equal(Free.OrderBy(c => c), list.Select(p => p.Category.ToString()).OrderBy(c => c));
         Assert.All(list, p => Assert.InRange(p.ProductID, 1, 4));
         Assert.Equal(list[0], list.Single(p => p.Status == ProductStatus.Active));
+        Assert.Equal(list.Select(p => p.Status == ProductStatus.Active), list.Select((p, i) => GameObject.Find("Item" + i).GetComponent<Collider>().enabled));
         EngineLoop.RunFrames(2);
         Assert.True(cat.CharacterAnimationController.GetComponent<Animator>().GetBool("walk"));
         BaseShelf[] shelves = Object.FindObjectsOfType<BaseShelf>();

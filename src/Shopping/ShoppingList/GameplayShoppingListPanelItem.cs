@@ -38,10 +38,10 @@ namespace Shopping.ShoppingList
             _trackedProduct = product;
             _trackedProduct.ShoppingPanelPreview.SetupAt(_productPreviewWP, 5, Vector3.zero);
             _trackedProduct.OnStatusChanged += OnProductStatusChanged;
+            // Enabled here, then possibly disabled straight away by the status handler below.
+            Collider.enabled = true;
             // Applies the current status at once, since the event fires only on later changes.
             OnProductStatusChanged(_trackedProduct.Status);
-            // Enabled here, then possibly disabled straight away by the status handler above.
-            Collider.enabled = true;
         }
 
         protected override void ButtonAction()

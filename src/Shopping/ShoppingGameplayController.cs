@@ -274,8 +274,8 @@ namespace Shopping
                     _mainCamera.localPosition.z);
 
             }, 1, _moveSpeed).SetUpdate(UpdateType.Late).SetSpeedBased().SetRelative().SetEase(Ease.Linear)
-            .OnStart(() => _character.CharacterAnimationController.StartWalk(_moveSpeed))
-            .OnPlay(() => _character.CharacterAnimationController.StartWalk(_moveSpeed))
+            .OnStart(() => _character.CharacterAnimationController.StartWalk(_moveSpeed * _movementTweener.timeScale))
+            .OnPlay(() => _character.CharacterAnimationController.StartWalk(_moveSpeed * _movementTweener.timeScale))
             .OnPause(() => _character.CharacterAnimationController.StopWalk())
             .SetLoops(-1, LoopType.Incremental);
 

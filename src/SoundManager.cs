@@ -156,8 +156,8 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public AudioClip GetClip(string key)
     {
-        return _clipsData.TryGetValue(_soundsDictionary.FirstOrDefault(a => a.SoundId == key), 
-            out var clip) ? clip : null;
+        var soundItem = _soundsDictionary.FirstOrDefault(a => a.SoundId == key);
+        return soundItem != null && _clipsData.TryGetValue(soundItem, out var clip) ? clip : null;
     }
 
     private SoundItemPoolObject GetActiveSound(string key)

@@ -186,6 +186,7 @@ public class AppJobsTests : EngineTest
         sounds.PlaySfx("s_conveer1", "belt", null, true);
         sounds.PlayVoice("v_d_badChoice1", "", () => voiceEnded = true);
         sounds.PlaySfx("no_such_sound");
+        Assert.Null(sounds.GetClip("no_such_sound"));
         EngineLoop.Frame();
         Assert.True(sounds.IsPlayed("b_theme1") && sounds.IsPlayed("s_conveer1") && sounds.IsPlayed("v_d_badChoice1"));
         Assert.True(sounds.IsPlayedTag(SoundManager.MusicTag));

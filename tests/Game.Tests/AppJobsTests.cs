@@ -219,6 +219,15 @@ public class AppJobsTests : EngineTest
         Assert.Empty(sounds.GetComponentsInChildren<SoundItemPoolObject>());
         Assert.False(belt.isPlaying);
 
+        // A sound stopped with a fade longer than the rest of its clip is released once, by the fade.
+        sounds.PlayVoice("v_d_badChoice1");
+        EngineLoop.Run(clipLength - 0.1f);
+        sounds.StopSound(SoundKeyType.key, "v_d_badChoice1", 1f);
+        EngineLoop.Run(0.3f);
+        sounds.PlaySfx("s_conveer1", "", null, true);
+        EngineLoop.Run(1f);
+        Assert.True(sounds.IsPlayed("s_conveer1"));
+
         // A level change releases the scene's sounds; music goes on.
         sounds.PlayMusic("b_theme1");
         sounds.PlaySfx("s_conveer1", "", null, true);

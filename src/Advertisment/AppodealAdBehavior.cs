@@ -105,6 +105,7 @@ namespace Advertisment
             switch (adType)
             {
                 case AdType.Banner_bottom:
+                case AdType.Banner_top:
                     return Appodeal.isLoaded(Appodeal.BANNER);
 
                 case AdType.Interstitial:

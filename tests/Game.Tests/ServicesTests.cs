@@ -96,6 +96,7 @@ public class ServicesTests : EngineTest
         Assert.True(Appodeal.IsBannerShown);
 
         AdvertismentController ads = Resolve<AdvertismentController>();
+        Assert.True(ads.IsAvailable(AdType.Banner_top));
         List<string> seen = new List<string>();
         ads.OnShowed += t => seen.Add("showed " + t + " " + AudioListener.volume);
         ads.OnClosed += t => seen.Add("closed " + t + " " + AudioListener.volume);

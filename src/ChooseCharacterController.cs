@@ -375,7 +375,7 @@ public class ChooseCharacterController : MonoBehaviour
 
     public void LockScroll()
     {
-        _mainScroll.backgroundUIItem.GetComponent<BoxCollider>().enabled = true;
+        _mainScroll.backgroundUIItem.GetComponent<BoxCollider>().enabled = false;
     }
 
     public void UnlockScroll()
@@ -415,7 +415,7 @@ public class ChooseCharacterController : MonoBehaviour
 
     public void LockTree()
     {
-        _treeButtonCollider.enabled = true;
+        _treeButtonCollider.enabled = false;
     }
 
     public void UnlockTree()

@@ -26,9 +26,10 @@ namespace ChooseCharacter.Panel
         {
             if (_idleTweener != null)
             {
-                // Removing the callback stops the loop rescheduling; the running tween finishes on
-                // its own.
+                // Removing the callback stops the loop rescheduling; the running tween is completed
+                // at once, back at its start scale.
                 _idleTweener.OnComplete(null);
+                _idleTweener.Kill(true);
                 _idleTweener = null;
             }
             CancelInvoke("StartIdleThings");

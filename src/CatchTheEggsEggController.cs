@@ -16,7 +16,7 @@ public class CatchTheEggsEggController : MonoBehaviour
     private static readonly List<string> _eggCrushDictorVoices = new List<string>
     {
 	    "v_d_catchTheEggs_EggFailCatch_1",
-	    "v_d_catchTheEggs_EggFailCatch_1"
+	    "v_d_catchTheEggs_EggFailCatch_2"
     };
 
     private EasterEggID _eggId;

@@ -88,7 +88,7 @@ namespace SoundsFramework
         private void Stop(float time)
         {
             // Fades from the current level to silent over the given time, then stops and returns
-            // to the pool; negative times become zero. The clip's own end no longer releases it.
+            // to the pool; negative times become zero. The clip's end then releases nothing.
             StopAllCoroutines();
             DOTween.To(() => RelativeVolume, SetVolume, 0, Mathf.Clamp(time, 0f, float.MaxValue))
                 .OnComplete(() =>

@@ -81,7 +81,7 @@ public class ChooseCharacterController : MonoBehaviour
             newEggIdForInstall = savedEggs.Last().EggId + 1;
 
         // IDs above 10 have no egg left to place.
-        if ((int)newEggIdForInstall > 10)
+        if (newEggIdForInstall > EasterEggID.Egg_10)
             return;
 
         ChooseCharacterEggController eggController =

@@ -421,28 +421,28 @@ namespace Shopping
 
         public void ShelfLeaveScreen(Categories.CategoryIDs category)
         {
-            var activeProduct = _shoppingList.FindIndex(obj => obj.Status == Products.ProductStatus.Active);
-            if (activeProduct < 0)
+            var activeProductIndex = _shoppingList.FindIndex(obj => obj.Status == Products.ProductStatus.Active);
+            if (activeProductIndex < 0)
             {
                 return;
             }
 
             // Only a shelf of the active item's category counts as a miss; any other shelf leaving
             // the screen changes nothing.
-            if (_shoppingList[activeProduct].Category != category)
+            if (_shoppingList[activeProductIndex].Category != category)
             {
                 return;
             }
 
             // Same rotation as in TryToAddProductToBasket: the next active item is the first
             // inactive one after the current one, wrapping to the start of the list.
-            var sortedList = _shoppingList.GetRange(activeProduct, _shoppingList.Count - activeProduct);
-            sortedList.AddRange(_shoppingList.GetRange(0, activeProduct));
+            var sortedList = _shoppingList.GetRange(activeProductIndex, _shoppingList.Count - activeProductIndex);
+            sortedList.AddRange(_shoppingList.GetRange(0, activeProductIndex));
             var newInactiveProducts = sortedList.FindAll(obj => obj.Status == Products.ProductStatus.Inactive);
             var inactiveProduct = newInactiveProducts.Count > 0 ? newInactiveProducts.First() : null;
             if (inactiveProduct != null)
             {
-                _shoppingList[activeProduct].Status = Products.ProductStatus.Inactive;
+                _shoppingList[activeProductIndex].Status = Products.ProductStatus.Inactive;
                 inactiveProduct.Status = Products.ProductStatus.Active;
                 _character.UpdateProductInBubble(inactiveProduct);
                 UpdateSpeedByMissProduct();
@@ -466,7 +466,7 @@ namespace Shopping
             SendEndGame2();
 
             // Scrolling stops for good here; from this point the camera is driven only by
-            // tweener1.
+            // cameraTweener.
             _movementTweener.Kill();
             _movementTweener = null;
 
@@ -477,10 +477,10 @@ namespace Shopping
             _character.HideBubble(false);
             _homeButton.localScale = Vector3.zero;
 
-            bool tweener1Completed = false;
-            bool tweener2Completed = false;
+            bool cameraMoveCompleted = false;
+            bool characterMoveCompleted = false;
 
-            var tweener1 = DOTween.To(() => _mainCamera.localPosition.x, (newValue) =>
+            var cameraTweener = DOTween.To(() => _mainCamera.localPosition.x, (newValue) =>
             {
                 _mainCamera.localPosition = new Vector3(
                 Mathf.Round(newValue * 100f) / 100f,
@@ -491,20 +491,20 @@ namespace Shopping
                 .SetUpdate(UpdateType.Late).SetSpeedBased().SetEase(Ease.Linear).OnComplete(() =>
                 {
                     _soundManager.PlayVoice(toCashDeskVoiceLines.GetRandomItem());
-                    tweener1Completed = true;
+                    cameraMoveCompleted = true;
                     // The two tweens can finish in either order; whichever finishes last notifies
                     // the cash desk, so this runs once.
-                    if (tweener1Completed && tweener2Completed)
+                    if (cameraMoveCompleted && characterMoveCompleted)
                     {
                         _cashDesk.PlayerMoveToCashDeskComplete();
                     }
                 });
 
-            var tweener2 = _character.transform.DOMoveX(_cashDesk.CharacterSetupPivot.position.x, _moveSpeed).SetSpeedBased().SetEase(Ease.Linear).OnComplete(() =>
+            var characterTweener = _character.transform.DOMoveX(_cashDesk.CharacterSetupPivot.position.x, _moveSpeed).SetSpeedBased().SetEase(Ease.Linear).OnComplete(() =>
             {
-                tweener2Completed = true;
+                characterMoveCompleted = true;
                 _character.CharacterAnimationController.StopWalk();
-                if (tweener1Completed && tweener2Completed)
+                if (cameraMoveCompleted && characterMoveCompleted)
                 {
                     _cashDesk.PlayerMoveToCashDeskComplete();
                 }
@@ -513,8 +513,8 @@ namespace Shopping
             _character.CharacterAnimationController.StartWalk(MoveSpeed);
             // Both tweens use the current speed modifier, so the walk to checkout matches the
             // shopping pace.
-            tweener2.timeScale = _currentMoveSpeedTimeScale;
-            tweener1.timeScale = _currentMoveSpeedTimeScale;
+            characterTweener.timeScale = _currentMoveSpeedTimeScale;
+            cameraTweener.timeScale = _currentMoveSpeedTimeScale;
         }
 
         public void PaymentComplete()

@@ -161,12 +161,12 @@ namespace Shopping.Character
 
 			// Mirrors the character and its signs to face the walk direction: x is 1 when the
 			// target shelf is to the right, otherwise -1.
-			float _direction = shelf.CharSetupPoint.position.x > _catchedTransform.position.x ? 1 : -1;
-			Vector3 _newSc = new Vector3 (_direction, 1, 1);
-			_catchedTransform.localScale = _newSc;
-			_adsBubbleSigh.localScale = _newSc;
-			_freeBubbleSign.localScale = _newSc;
-			_inappBubbleSign.localScale = _newSc;
+			float direction = shelf.CharSetupPoint.position.x > _catchedTransform.position.x ? 1 : -1;
+			Vector3 newScale = new Vector3 (direction, 1, 1);
+			_catchedTransform.localScale = newScale;
+			_adsBubbleSigh.localScale = newScale;
+			_freeBubbleSign.localScale = newScale;
+			_inappBubbleSign.localScale = newScale;
 
 			HideBubble ();
 

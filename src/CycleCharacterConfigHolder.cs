@@ -111,13 +111,13 @@ public class CycleCharacterConfigHolder : ScriptableObject
             }
             // Picks characters not already in the current round, so the next round has no repeat
             // customers.
-            CharacterConfig coveredCharacter = _characterConfigHolder.CharactersConfigs.FindAll(obj3 => obj3.BaseStatus == CharacterStatus.Free).FindAll(obj => _currentGameplayCycle.CycleCharactersConfig.IsNullOrEmpty() || _currentGameplayCycle.CycleCharactersConfig.Any(obj2=>obj2.Character == obj.Character) == false ).GetRandomItem();
+            CharacterConfig freeCharacter = _characterConfigHolder.CharactersConfigs.FindAll(obj3 => obj3.BaseStatus == CharacterStatus.Free).FindAll(obj => _currentGameplayCycle.CycleCharactersConfig.IsNullOrEmpty() || _currentGameplayCycle.CycleCharactersConfig.Any(obj2=>obj2.Character == obj.Character) == false ).GetRandomItem();
             // Up to three ad characters in random order.
             List<CharacterConfig> adsCharacter = _characterConfigHolder.CharactersConfigs.FindAll(obj3 => obj3.BaseStatus == CharacterStatus.Ads).FindAll(obj => _currentGameplayCycle.CycleCharactersConfig.IsNullOrEmpty() || _currentGameplayCycle.CycleCharactersConfig.Any(obj2 => obj2.Character == obj.Character) == false).OrderBy(obj4 => Random.Range(0f, 1f)).Take(3).ToList();
             CharacterConfig paidCharacter = _characterConfigHolder.CharactersConfigs.FindAll(obj3 => obj3.BaseStatus == CharacterStatus.InApp).FindAll(obj => _currentGameplayCycle.CycleCharactersConfig.IsNullOrEmpty() || _currentGameplayCycle.CycleCharactersConfig.Any(obj2 => obj2.Character == obj.Character) == false).GetRandomItem();
 
             List<CycleCharacterConfig> cycleConfig = new List<CycleCharacterConfig>();
-            cycleConfig.Add(new CycleCharacterConfig(coveredCharacter.Character));
+            cycleConfig.Add(new CycleCharacterConfig(freeCharacter.Character));
             adsCharacter.ForEach(obj => cycleConfig.Add(new CycleCharacterConfig(obj.Character)));
             // The generated round is one free, up to three ad and one paid customer; an empty free
             // or paid pool throws here.

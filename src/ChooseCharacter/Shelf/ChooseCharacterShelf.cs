@@ -229,13 +229,13 @@ namespace ChooseCharacter.Shelf
                     .SetRelative());
             }
 
-            Sequence onComplete = DOTween.Sequence();
-            onComplete.Append(unlockSequence);
-            onComplete.Append(returnSequence);
+            Sequence resultSequence = DOTween.Sequence();
+            resultSequence.Append(unlockSequence);
+            resultSequence.Append(returnSequence);
             // The fade starts at 1 s regardless of move length, overlapping the strike and return.
-            onComplete.Insert(1f, DOTween.ToAlpha(() => icePart.color, x => icePart.color = x, 0, .5f));
+            resultSequence.Insert(1f, DOTween.ToAlpha(() => icePart.color, x => icePart.color = x, 0, .5f));
 
-            return onComplete;
+            return resultSequence;
 
         }
 

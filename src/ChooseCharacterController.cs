@@ -727,14 +727,14 @@ public class ChooseCharacterController : MonoBehaviour
     
     
     Vector3[] TransformsToPositions(List<Transform> points) {
-        var l = new List<Vector3>();
+        var positions = new List<Vector3>();
         foreach (var t in points) {
             // Local positions are used because DOLocalPath runs in wpsParent space, which may be
             // mirrored.
-            l.Add(t.localPosition);
+            positions.Add(t.localPosition);
         }
 
-        return l.ToArray();
+        return positions.ToArray();
     }
 
     #endregion

@@ -16,14 +16,14 @@ namespace ChooseCharacter.Panel
         {
             // The first unfinished or abandoned character is the current one; -1 when none, so no
             // item is marked current.
-            int exitedIndex = cycleConfig.FindIndex(obj =>
+            int currentIndex = cycleConfig.FindIndex(obj =>
                                                     obj.State == CycleCharacterConfigState.NotCompleted ||
                                                     obj.State == CycleCharacterConfigState.ExitWithoutFinish);
             for (int i = 0; i < cycleConfig.Count && i < _items.Count; i++)
             {
                 // Character may be null when no scene character matches; clicking that item would
                 // then fail on scroll.
-                _items[i].Init(cycleConfig[i], i == exitedIndex,
+                _items[i].Init(cycleConfig[i], i == currentIndex,
                     charactersOnScene.Find(obj => obj.Character == cycleConfig[i].Character));
             }
         }

@@ -125,8 +125,7 @@ public class CycleCharacterConfigHolder : ScriptableObject
 
 
             // Generated rounds always carry number 1, whatever round was asked for.
-            GameplayCycle gameplayCycle = new GameplayCycle(cycleConfig, 1);
-            return gameplayCycle;
+            return new GameplayCycle(cycleConfig, 1);
         }
 
         return cycle;

@@ -29,8 +29,7 @@ namespace Shopping.Config
         {
             BaseBasketProduct basketProduct = _basketProducts.Find(obj => obj.Category == category && obj.ProductIDValue == productIDValue);
             // Instantiated through the container so the copy gets its injections.
-            BaseBasketProduct instance = _diContainer.InstantiatePrefabForComponent<BaseBasketProduct>(basketProduct);
-            return instance;
+            return _diContainer.InstantiatePrefabForComponent<BaseBasketProduct>(basketProduct);
         }
 
         public List<ShoppingListProduct> GetNewShoppingList(int count)

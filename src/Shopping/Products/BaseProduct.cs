@@ -66,8 +66,7 @@ namespace Shopping.Products
                 var setPoint = tk2dUIManager.Instance.GetUICameraForControl(gameObject).ScreenToWorldPoint(UnityEngine.Input.GetTouch(0).position);
                 setPoint.z = 0;
                 from.z = 0;
-                var result = Vector3.Lerp(from, setPoint, 0.5f);
-                return result;
+                return Vector3.Lerp(from, setPoint, 0.5f);
             }
         }
 

@@ -136,7 +136,7 @@ namespace Shopping.Products
             }
             // Four yoyo loops of 0.3 s each after a 0.4 s delay, then it calls itself again until
             // StopPulse clears the flag. Stopping takes effect only after the current cycle ends.
-            transform.DOScale(Vector3.one * 1.1f, 0.3f).SetDelay(0.4f).SetEase(Ease.InOutQuad).SetLoops(4, LoopType.Yoyo).OnComplete(new DG.Tweening.TweenCallback(Pulse) );
+            transform.DOScale(Vector3.one * 1.1f, 0.3f).SetDelay(0.4f).SetEase(Ease.InOutQuad).SetLoops(4, LoopType.Yoyo).OnComplete(Pulse);
         }
 
         private void PlayerSpeedChanged(Single newSpeed) 

@@ -58,7 +58,7 @@ public class CatchTheEggsSceneController : MonoBehaviour
 		for(int i = 0; i < _eggsThrowers.Count; i++)
 		{
 			// Shelf i gets eggs i*5 through i*5+4, so no egg is placed on two shelves.
-			_eggsThrowers[i].PlaceEggs(initList.Skip(i * _eggsOnOneThrower).Take(5).ToList());
+			_eggsThrowers[i].PlaceEggs(initList.Skip(i * _eggsOnOneThrower).Take(_eggsOnOneThrower).ToList());
 		}
 	}
 

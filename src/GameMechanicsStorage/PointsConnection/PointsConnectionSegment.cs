@@ -29,7 +29,7 @@ namespace GameMechanicsStorage.PointsConnection
             RefreshState(PointsConnectionSegmentState.inactive, 0f);
         }
 
-        private void RefreshState(PointsConnectionSegmentState state, float time = .3f)
+        private void RefreshState(PointsConnectionSegmentState state, float time = PointsConnectionSet.SegmentsScalingTime)
         {
             // Until the point is connected, every refresh collapses its line back onto the point.
             // After that, the line to the next point is kept.

@@ -108,41 +108,41 @@ public class CarColorController : MonoBehaviour
 
     private void LoadPalletes()
     {
-        string taskData = PlayerPrefs.GetString("CarPalletes");
-        if (taskData.IsEmpty()) return;
+        string savedPalletes = PlayerPrefs.GetString("CarPalletes");
+        if (savedPalletes.IsEmpty()) return;
         // Inspector palettes take priority over saved ones.
         if (_carPalletes.Count != 0) return;
         
-        taskData.LogEditor(Color.black);
+        savedPalletes.LogEditor(Color.black);
         
-        List<byte> planetsBytes = new List<byte>();
+        List<byte> palleteBytes = new List<byte>();
 
-        string temporary = string.Empty;
+        string token = string.Empty;
 
-        for (int i = 0; i < taskData.Length; i++)
+        for (int i = 0; i < savedPalletes.Length; i++)
         {
-            if (taskData[i] != ',')
+            if (savedPalletes[i] != ',')
             {
-                temporary += taskData[i];
+                token += savedPalletes[i];
             }
             else
             {
-                planetsBytes.Add(Convert.ToByte(temporary));
-                temporary = string.Empty;
+                palleteBytes.Add(Convert.ToByte(token));
+                token = string.Empty;
             }
         }
 
         // The last number has no comma after it and would be lost without this add.
-        planetsBytes.Add(Convert.ToByte(temporary));
+        palleteBytes.Add(Convert.ToByte(token));
         
         // Steps 12 at a time; a count that isn't a multiple of 12 throws on the last partial
         // group.
-        for (int i = 0; i < planetsBytes.Count; i= i+12)
+        for (int i = 0; i < palleteBytes.Count; i= i+12)
         {
-            CarPallete newPallete = new CarPallete(new Color32(planetsBytes[i], planetsBytes[i + 1], planetsBytes[i + 2],(byte)255), 
-                new Color32(planetsBytes[i + 3], planetsBytes[i + 4], planetsBytes[i + 5],(byte)255),
-                new Color32(planetsBytes[i + 6], planetsBytes[i + 7], planetsBytes[i + 8],(byte)255),
-                new Color32(planetsBytes[i + 9], planetsBytes[i + 10], planetsBytes[i + 11],(byte)255));
+            CarPallete newPallete = new CarPallete(new Color32(palleteBytes[i], palleteBytes[i + 1], palleteBytes[i + 2],(byte)255), 
+                new Color32(palleteBytes[i + 3], palleteBytes[i + 4], palleteBytes[i + 5],(byte)255),
+                new Color32(palleteBytes[i + 6], palleteBytes[i + 7], palleteBytes[i + 8],(byte)255),
+                new Color32(palleteBytes[i + 9], palleteBytes[i + 10], palleteBytes[i + 11],(byte)255));
             _carPalletes.Add(newPallete);
         }
     }

@@ -139,10 +139,10 @@ public class CarColorController : MonoBehaviour
         // group.
         for (int i = 0; i < palleteBytes.Count; i= i+12)
         {
-            CarPallete newPallete = new CarPallete(new Color32(palleteBytes[i], palleteBytes[i + 1], palleteBytes[i + 2],(byte)255), 
-                new Color32(palleteBytes[i + 3], palleteBytes[i + 4], palleteBytes[i + 5],(byte)255),
-                new Color32(palleteBytes[i + 6], palleteBytes[i + 7], palleteBytes[i + 8],(byte)255),
-                new Color32(palleteBytes[i + 9], palleteBytes[i + 10], palleteBytes[i + 11],(byte)255));
+            CarPallete newPallete = new CarPallete(new Color32(palleteBytes[i], palleteBytes[i + 1], palleteBytes[i + 2],255), 
+                new Color32(palleteBytes[i + 3], palleteBytes[i + 4], palleteBytes[i + 5],255),
+                new Color32(palleteBytes[i + 6], palleteBytes[i + 7], palleteBytes[i + 8],255),
+                new Color32(palleteBytes[i + 9], palleteBytes[i + 10], palleteBytes[i + 11],255));
             _carPalletes.Add(newPallete);
         }
     }

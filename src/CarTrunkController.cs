@@ -60,12 +60,12 @@ public class CarTrunkController : MonoBehaviour
                 isFindUnBucket = true;
             }
         });
-        DragProduct temp = new DragProduct();
+        DragProduct randomProduct = new DragProduct();
         if (isFindUnBucket)
         {
-            while (temp.InBucket || temp == null)
+            while (randomProduct.InBucket || randomProduct == null)
             {
-                temp = _dNdProducts.GetRandomItem();
+                randomProduct = _dNdProducts.GetRandomItem();
             }
         }
 
@@ -77,29 +77,29 @@ public class CarTrunkController : MonoBehaviour
                 isFindFree = true;
             }
         });
-        CarBucket tempCar = new CarBucket();
+        CarBucket randomBucket = new CarBucket();
         if (isFindFree)
         {
-            while (tempCar.FreeSlots == 0 || tempCar == null)
+            while (randomBucket.FreeSlots == 0 || randomBucket == null)
             {
-                tempCar = CarBuckets.GetRandomItem();
+                randomBucket = CarBuckets.GetRandomItem();
             }
 
         }
 
-        if (temp != null && tempCar != null)
+        if (randomProduct != null && randomBucket != null)
         {
-            DragProduct spirit = Instantiate(temp);
+            DragProduct spirit = Instantiate(randomProduct);
             spirit.Hide(0, 0);
             spirit.Collider.enabled = false;
             // Waits two frames after the instant hide before starting the fade.
             yield return new WaitForEndOfFrame();
             yield return new WaitForEndOfFrame();
             spirit.Hide(0.75f, 2);
-            spirit.transform.position = temp.transform.position;
+            spirit.transform.position = randomProduct.transform.position;
             spirit.transform.DOScale(new Vector3(1.35f, 1.35f, 1), 0);
             spirit.transform.DOMoveZ(-18, 0);
-            spirit.transform.DOMove(new Vector3(tempCar.transform.position.x, tempCar.transform.position.y, -18),2).OnComplete( () =>
+            spirit.transform.DOMove(new Vector3(randomBucket.transform.position.x, randomBucket.transform.position.y, -18),2).OnComplete( () =>
             {
                 Destroy(spirit.gameObject);
             });
@@ -113,43 +113,43 @@ public class CarTrunkController : MonoBehaviour
         _currentCycle = _cycleHolder.CurrentGameplayCycle;
         for (var i = 0; i < _currentCycle.CycleCharactersConfig.Count; i++)
         {
-            var charactern = _currentCycle.CycleCharactersConfig[i];
-            if (charactern.State == CycleCharacterConfigState.JustCompleted)
+            var cycleCharacter = _currentCycle.CycleCharactersConfig[i];
+            if (cycleCharacter.State == CycleCharacterConfigState.JustCompleted)
             {
                 // Only the JustCompleted character is spawned and its bought products restored.
                 GameplayCharacterController tempPlayer = _charactersHolder.CharactersConfigs.Find(
-                    config => config.Character == charactern.Character).InstantiateCharacter(_diContainer);
+                    config => config.Character == cycleCharacter.Character).InstantiateCharacter(_diContainer);
 
                 tempPlayer.transform.SetParent(_playerSpawnPoint);
                 tempPlayer.transform.DOScale(new Vector3(-1, 1, 1), 0);
                 tempPlayer.transform.DOLocalMove(Vector3.zero, 0);
                 tempPlayer.DeactivateBubble();
-                _gamePlayConfig.RestoreBasketProducts(charactern.BoughtProducts);
-                tempPlayer.RestoreBasket(charactern.BoughtProducts);
+                _gamePlayConfig.RestoreBasketProducts(cycleCharacter.BoughtProducts);
+                tempPlayer.RestoreBasket(cycleCharacter.BoughtProducts);
                 _player = tempPlayer;
                 var childCount = tempPlayer.AllProducts.childCount;
                 int products = 0;
-                var _tempDestroyList = new List<GameObject>();
+                var filledSlots = new List<GameObject>();
                 // Only product slots that hold something become draggable; the count sets the
                 // total bucket slots.
                 for (int j = 0; j <= childCount - 1; j++)
                 {
                     if (tempPlayer.AllProducts.GetChild(j).childCount != 0)
                     {
-                        _tempDestroyList.Add(tempPlayer.AllProducts.GetChild(j).gameObject);
+                        filledSlots.Add(tempPlayer.AllProducts.GetChild(j).gameObject);
                         products++;
                     }
                 }
-                foreach (var child in _tempDestroyList)
+                foreach (var child in filledSlots)
                 {
-                    DragProduct novyhodrag = Instantiate(_dragProduct.gameObject, tempPlayer.AllProducts).GetComponent<DragProduct>();
-                    _dNdProducts.Add(novyhodrag);
-                    novyhodrag.gameObject.SetActive(true);
-                    novyhodrag.transform.DOLocalMove(child.transform.localPosition, 0);
-                    novyhodrag.name = "product";
-                    child.transform.SetParent(novyhodrag.transform);
+                    DragProduct newDragProduct = Instantiate(_dragProduct.gameObject, tempPlayer.AllProducts).GetComponent<DragProduct>();
+                    _dNdProducts.Add(newDragProduct);
+                    newDragProduct.gameObject.SetActive(true);
+                    newDragProduct.transform.DOLocalMove(child.transform.localPosition, 0);
+                    newDragProduct.name = "product";
+                    child.transform.SetParent(newDragProduct.transform);
                     child.transform.DOLocalMove(Vector3.zero, 0);
-                    novyhodrag.FindSprites();
+                    newDragProduct.FindSprites();
                 }
                 InitPackages(products);
                 // Product init is delayed slightly after spawning.
@@ -297,13 +297,13 @@ public class CarTrunkController : MonoBehaviour
     /// </summary>
     private void InitPackages(int maxProducts)
     {
-        int temp = 0;
+        int assignedSlots = 0;
         for (int i = 0; i < CarBuckets.Count - 1; i++)
         {
             CarBuckets[i].FreeSlots = Mathf.RoundToInt((float)maxProducts / CarBuckets.Count);
-            temp += CarBuckets[i].FreeSlots;
+            assignedSlots += CarBuckets[i].FreeSlots;
         }
-        CarBuckets[CarBuckets.Count - 1].FreeSlots = maxProducts - temp;
+        CarBuckets[CarBuckets.Count - 1].FreeSlots = maxProducts - assignedSlots;
     }
 
     private void Update()

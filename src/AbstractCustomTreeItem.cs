@@ -87,19 +87,19 @@ public abstract class AbstractCustomTreeItem : MonoBehaviour
 	{
 		List<RaycastHit> results=new List<RaycastHit>();
 		results = Physics.RaycastAll(new Ray(transform.position, transform.forward)).ToList();
-		CustomTreeGettingObject obj = null;
+		CustomTreeGettingObject gettingObject = null;
 		foreach (var res in results)
 		{
-			CustomTreeGettingObject tmp = res.collider.GetComponent<CustomTreeGettingObject>();
-			if (tmp != null)
+			CustomTreeGettingObject hitObject = res.collider.GetComponent<CustomTreeGettingObject>();
+			if (hitObject != null)
 			{
-				obj = tmp;
+				gettingObject = hitObject;
 
 			}
 
 		}
 
-		return obj;
+		return gettingObject;
 	}
 
 	/// <summary>

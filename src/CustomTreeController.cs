@@ -117,8 +117,8 @@ public class CustomTreeController : MonoBehaviour
 		    {
 			    HideLock(true);
 		    }
-		    var tmpString = PlayerPrefs.GetString(SavingKey);
-		    SavingList = JsonUtility.FromJson<savebleList>(tmpString);
+		    var json = PlayerPrefs.GetString(SavingKey);
+		    SavingList = JsonUtility.FromJson<savebleList>(json);
 		    foreach (var toy in SavingList.list)
 		    {
 			    // The saved id is used as an index into config.toys, so a toy's ID must equal its
@@ -135,8 +135,8 @@ public class CustomTreeController : MonoBehaviour
 	    else
 	    {
 
-		    var tmpString = PlayerPrefs.GetString(SavingKey);
-		    SavingList = JsonUtility.FromJson<savebleList>(tmpString);
+		    var json = PlayerPrefs.GetString(SavingKey);
+		    SavingList = JsonUtility.FromJson<savebleList>(json);
 		    foreach (var toy in SavingList.list)
 		    {
 			    if (toy.onTree)
@@ -192,14 +192,14 @@ public class CustomTreeController : MonoBehaviour
         SavingList.list=new List<toy>();
         foreach (var item in items)
         {
-            toy tmpToy = new toy();
-            tmpToy.id = item.ID;
-            tmpToy.homePosition = item.transform.localPosition;
-            tmpToy.onTree = item.OnTree;
-            SavingList.list.Add(tmpToy);
+            toy savedToy = new toy();
+            savedToy.id = item.ID;
+            savedToy.homePosition = item.transform.localPosition;
+            savedToy.onTree = item.OnTree;
+            SavingList.list.Add(savedToy);
         }
-        var tmpSring=JsonUtility.ToJson(SavingList);
-        PlayerPrefs.SetString(SavingKey, tmpSring);
+        var json=JsonUtility.ToJson(SavingList);
+        PlayerPrefs.SetString(SavingKey, json);
     }
     private void HideFromInApp(Store.InAppProduct a)
     {

@@ -14,10 +14,9 @@ public class CustomTreeSelectSizeObject : MonoBehaviour
     
     private void Awake()
     {
-        // The aspect ratio is truncated to an int. Ratios below 4.0 use size1; anything 4.0 or
-        // above uses size2. Only one layout is turned on, and the save button points at its
-        // controller.
-        if ((int)DeviceInfo.DeviceAspectRatio <= 3)
+        // Screens up to 16:10 use size1; wider ones (16:9, 2:1) use size2. Only one layout is
+        // turned on, and the save button points at its controller.
+        if (DeviceInfo.DeviceAspectRatio <= DeviceAspectRatio.ratio_16x10)
         {
             size1.SetActive(true);
             button.currentController = size1.GetComponent<CustomTreeController>();

@@ -279,12 +279,12 @@ namespace Advertisment
         /// </summary>
         public void onRewardedVideoFinished(double amount, string name)
         {
-            var tsg = name;
+            var tag = name;
 
-            if (string.IsNullOrEmpty (tsg))
-                tsg = _cachedTag;
+            if (string.IsNullOrEmpty (tag))
+                tag = _cachedTag;
 
-            OnRewardRecieved((int) amount, tsg);
+            OnRewardRecieved((int) amount, tag);
         }
 
         public void onRewardedVideoClosed(bool finished)

@@ -55,15 +55,15 @@ public sealed class DeviceInfo : ITickable
     public float GetDeviceAspectRatioFloat()
     {
         return Screen.width > Screen.height
-                ? (float) Screen.width/ (float) Screen.height
-                : (float) Screen.height/ (float) Screen.width;
+                ? (float) Screen.width/ Screen.height
+                : (float) Screen.height/ Screen.width;
     }
 
     public DeviceAspectRatio GetDeviceAspectRatio()
     {
         var aspect = Screen.width > Screen.height
-                        ? (float)Screen.width / (float)Screen.height
-                        : (float)Screen.height / (float)Screen.width;
+                        ? (float)Screen.width / Screen.height
+                        : (float)Screen.height / Screen.width;
 
         var aspectCoefList = new List<AspectCoef>
         {

@@ -117,8 +117,8 @@ public class SoundManager : MonoBehaviour
         });
 
         var nextSceneSounds = _soundsDictionary.Where(a => a.Scenes.Contains(levelId)).ToList();
-        var soundToCache = _clipsData.Where(a => !nextSceneSounds.Contains(a.Key)).ToList();
-        soundToCache.ForEach(a =>
+        var soundsToDrop = _clipsData.Where(a => !nextSceneSounds.Contains(a.Key)).ToList();
+        soundsToDrop.ForEach(a =>
         {
             _clipsData.Remove(a.Key);
         });

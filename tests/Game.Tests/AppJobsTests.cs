@@ -13,7 +13,7 @@ using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
 
-/// <summary>JOBS 2-5, 7-9 and 14: the app-wide jobs run through the game's own classes.</summary>
+/// <summary>The app-wide jobs run through the game's own classes.</summary>
 public class AppJobsTests : EngineTest
 {
     private static readonly string[] Digits = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>JOBS 25: CarTrunkController + DragProduct + CarBucket, the Win popup and the way back to the transition.</summary>
+/// <summary>CarTrunkController + DragProduct + CarBucket, the Win popup and the way back to the transition.</summary>
 public class CarTrunkTests : EngineTest
 {
     private Camera _camera;

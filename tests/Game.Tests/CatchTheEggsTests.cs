@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
-/// <summary>JOBS 27: the EasterGame scene, CatchTheEggsSceneController with two shelves, the basket and the turn buttons.</summary>
+/// <summary>The EasterGame scene, CatchTheEggsSceneController with two shelves, the basket and the turn buttons.</summary>
 public class CatchTheEggsTests : EngineTest
 {
     private static Camera _camera;

@@ -18,7 +18,7 @@ using Zenject;
 using Object = UnityEngine.Object;
 using ShelfProduct = ChooseCharacter.Products.BaseProduct;
 
-/// <summary>JOBS 17-21: the ChooseCharacter hall, choosing a character, the panel, round rewards, eggs.</summary>
+/// <summary>The ChooseCharacter hall, choosing a character, the panel, round rewards, eggs.</summary>
 public class ChooseCharacterTests : EngineTest
 {
     private const int IceParts = 3;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>JOBS 28: the EasterEggCustom scene, CustomEggSceneController with a free and a paid sticker and the save button.</summary>
+/// <summary>The EasterEggCustom scene, CustomEggSceneController with a free and a paid sticker and the save button.</summary>
 public class CustomEggTests : EngineTest
 {
     private Camera _camera;

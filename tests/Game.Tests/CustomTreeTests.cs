@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>JOBS 29: the CustomTree scene, CustomTreeController with the tree, the cupboard, toys 0-3, garland 4, the lock panel and the save button.</summary>
+/// <summary>The CustomTree scene, CustomTreeController with the tree, the cupboard, toys 0-3, garland 4, the lock panel and the save button.</summary>
 public class CustomTreeTests : EngineTest
 {
     private Camera _camera;

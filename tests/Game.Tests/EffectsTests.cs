@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>JOB 33: the effect and sample scripts run on the engine, with their visible effects.</summary>
+/// <summary>The effect and sample scripts run on the engine, with their visible effects.</summary>
 public class EffectsTests : EngineTest
 {
     private static void LoadScene(System.Action build)

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>JOBS 6 and 34: PopupManager shows popups the scene's PopupFactory makes from PopupsConfig, and closes them.</summary>
+/// <summary>PopupManager shows popups the scene's PopupFactory makes from PopupsConfig, and closes them.</summary>
 public class PopupManagerTests : EngineTest
 {
     private readonly List<string> _events = new List<string>();

@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>JOBS 10-13, 15 and 16: consent, ads, purchases, session time, the text field and system dialogs.</summary>
+/// <summary>Consent, ads, purchases, session time, the text field and system dialogs.</summary>
 public class ServicesTests : EngineTest
 {
     /// <summary>Starts the game and goes to a MainMenu holding what build puts in it.</summary>

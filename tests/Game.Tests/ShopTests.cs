@@ -19,7 +19,7 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// JOBS 22, 23 (Shop scene), 30 (the cats) and 31 (endless row): built as the Shop scene and its
+/// The Shop scene, the cats and the endless row: built as the Shop scene and its
 /// prefabs would hold them, run through the game's own classes.
 /// </summary>
 public class ShopTests : EngineTest

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>JOBS 26: FigureGameController + Figure + PointsConnection*, the buy popup, Win, back and home.</summary>
+/// <summary>FigureGameController + Figure + PointsConnection*, the buy popup, Win, back and home.</summary>
 public class SnowFiguresTests : EngineTest
 {
     private Camera _camera, _guiCamera;

@@ -3,7 +3,7 @@ using Advertisment;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOB 1: the project context starts, the logos fade, consent is decided, MainMenu loads (the EU launch is in ServicesTests).</summary>
+/// <summary>The project context starts, the logos fade, consent is decided, MainMenu loads (the EU launch is in ServicesTests).</summary>
 public class StartTests : EngineTest
 {
     private static tk2dSprite[] Logos() => Object.FindObjectOfType<LogoLoadMainMenu>().GetComponentsInChildren<tk2dSprite>();

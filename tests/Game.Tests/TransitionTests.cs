@@ -99,7 +99,7 @@ public static class Minigame
     }
 }
 
-/// <summary>JOBS 24: TransitionController stages 0/1/2 with ParentController and CarColorController.</summary>
+/// <summary>TransitionController stages 0/1/2 with ParentController and CarColorController.</summary>
 public class TransitionTests : EngineTest
 {
     private static readonly CarPallete[] Palettes =

@@ -7,7 +7,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOB 32: text utilities and the list/collection/transform/tk2d/TextMeshPro extensions.</summary>
+/// <summary>Text utilities and the list/collection/transform/tk2d/TextMeshPro extensions.</summary>
 public class UtilitiesTests : EngineTest
 {
     /// <summary>The caller's part: AESEncryptionService leaves its keys to the subclass that uses it.</summary>

@@ -127,7 +127,7 @@ public class AppJobsTests : EngineTest
         }
     }
 
-    // ---------- 2. Play ----------
+    // ---------- Play ----------
 
     [Fact]
     public void PlayGoesToTheShopForAOneCharacterCycleElseTheChooserAndToTheTransitionWhenOneJustCompleted()
@@ -166,7 +166,7 @@ public class AppJobsTests : EngineTest
         Assert.Equal(LevelId.MinigameTransition, tapPlay());
     }
 
-    // ---------- 3. Sounds ----------
+    // ---------- Sounds ----------
 
     [Fact]
     public void SoundsPlayStopFadeAndEndAndASwitchedOffGroupStaysOffAfterAReload()
@@ -249,7 +249,7 @@ public class AppJobsTests : EngineTest
         Assert.False(GameObject.Find("MusicButton/On").activeSelf);
     }
 
-    // ---------- 4. Language ----------
+    // ---------- Language ----------
 
     [Fact]
     public void TheLanguageButtonSwitchesTextsAndReloadsVoicesFromThatLanguagesFolder()
@@ -281,7 +281,7 @@ public class AppJobsTests : EngineTest
         Assert.False(GameObject.Find("English/Inactive").activeSelf);
     }
 
-    // ---------- 5. Back key ----------
+    // ---------- Back key ----------
 
     /// <summary>
     /// Scenes with their own back/close-app buttons carry BackButtonInstallerCustom instead of
@@ -339,7 +339,7 @@ public class AppJobsTests : EngineTest
         Assert.Equal(LevelId.Shop, Resolve<LevelChanger>().CurrentLevel);
     }
 
-    // ---------- 7. Rate popup ----------
+    // ---------- Rate popup ----------
 
     private static void LaunchWithRateButton()
     {
@@ -423,7 +423,7 @@ public class AppJobsTests : EngineTest
         Assert.True(Resolve<VotePopupRequestChecker>().VoteRequestSuccess);
     }
 
-    // ---------- 8. Push popup ----------
+    // ---------- Push popup ----------
 
     [Fact]
     public void PushPopupYesAsksForPermissionAndNoOnlyReports()
@@ -453,7 +453,7 @@ public class AppJobsTests : EngineTest
         Assert.Null(Find<PopupPushRequest>());
     }
 
-    // ---------- 9. Settings popup ----------
+    // ---------- Settings popup ----------
 
     [Fact]
     public void SettingsPopupShowsTheCreditsForTheAspectRatioAndHides()
@@ -475,7 +475,7 @@ public class AppJobsTests : EngineTest
         Assert.Null(Find<PopupSettings>());
     }
 
-    // ---------- 14. Parental gate ----------
+    // ---------- Parental gate ----------
 
     [Fact]
     public void ParentalGateUnlocksContinueOnlyForTheAskedOrderEachTimeAndAsksAgainAfterAWrongOne()

@@ -46,7 +46,7 @@ public class ServicesTests : EngineTest
     private static T Find<T>(string name = null) where T : Component =>
         Object.FindObjectsOfType<T>().First(c => name == null || c.gameObject.name == name);
 
-    // ---------- 10. Consent (the launch outside the EU is in StartTests) ----------
+    // ---------- Consent (the launch outside the EU is in StartTests) ----------
 
     [Fact]
     public void InTheEuConsentIsAskedAndAnAnswerIsStoredRaisedAdsStartMainMenuFollowsAndTheNextLaunchDoesNotAsk()
@@ -86,7 +86,7 @@ public class ServicesTests : EngineTest
         Assert.True(EngineLoop.RunUntil(() => Resolve<LevelChanger>().CurrentLevel == LevelId.MainMenu, 1f));
     }
 
-    // ---------- 11. Ads ----------
+    // ---------- Ads ----------
 
     [Fact]
     public void TheBannerShowsTillSomethingIsBoughtAndFullScreenAdsMuteTheGameAndPayTheirTag()
@@ -117,7 +117,7 @@ public class ServicesTests : EngineTest
         Assert.False(ads.Show(AdType.Interstitial));
     }
 
-    // ---------- 12. Purchases ----------
+    // ---------- Purchases ----------
 
     [Fact]
     public void ABoughtFullVersionReachesEveryListenerAndDisablesAds()
@@ -160,7 +160,7 @@ public class ServicesTests : EngineTest
         Assert.Equal(1, raised);
     }
 
-    // ---------- 13. Session time ----------
+    // ---------- Session time ----------
 
     [Fact]
     public void PlayTimeIsCountedHalfAnHourIsReportedOnceAndAPausedSessionAtTheNextLaunch()
@@ -186,7 +186,7 @@ public class ServicesTests : EngineTest
         Assert.Empty(Reported("UselessPlayer"));
     }
 
-    // ---------- 15. Text field ----------
+    // ---------- Text field ----------
 
     private static TextMeshProInput Field(string name)
     {
@@ -252,7 +252,7 @@ public class ServicesTests : EngineTest
         Assert.Equal("one", TouchScreenKeyboard.Last.text);
     }
 
-    // ---------- 16. System dialog ----------
+    // ---------- System dialog ----------
 
     [Fact]
     public void ASystemDialogShowsItsButtonsAndRunsOnlyThePressedOne()

@@ -59,7 +59,7 @@ public class ShopTests : EngineTest
         PupilController pupilController = pupil.AddComponent<PupilController>()
             .Set("pupilSprite", Sprite(pupil, "PupilSprite", 1f)).Set("lookSad", At(pupil, "Sad", 0f, -0.1f))
             .Set("lookHappy", At(pupil, "Happy", 0f, 0.1f)).Set("lookForward", At(pupil, "Forward", 0.1f, 0f));
-        return (T)go.AddComponent<T>().Set("charAnimator", go.AddComponent<Animator>())
+        return go.AddComponent<T>().Set("charAnimator", go.AddComponent<Animator>())
             .Set("pupils", new List<PupilController> { pupilController })
             .Set("eyesBase", Sprite(head, "EyesBase", 1f)).Set("eyesHappy", Sprite(head, "EyesHappy", 0f))
             .Set("eyesSad", Sprite(head, "EyesSad", 0f)).Set("eyesClosed", Sprite(head, "EyesClosed", 0f))

@@ -496,6 +496,6 @@ public class ChooseCharacterTests : EngineTest
         tk2dSprite star = SpriteOf(root, "Star");
         return popup.Set("_customCloseButton", root.Child("Close").transform).Set("stars", new List<tk2dSprite> { star })
             .Set("starsTransforms", new List<Transform> { star.transform }).Set("box", SpriteOf(root, "Box"))
-            .Set("popupCharacterSprite", SpriteOf(root, "Character")).Set("darkBg", (tk2dBaseSprite)SpriteOf(root, "DarkBg"));
+            .Set("popupCharacterSprite", SpriteOf(root, "Character")).Set("darkBg", SpriteOf(root, "DarkBg"));
     }
 }

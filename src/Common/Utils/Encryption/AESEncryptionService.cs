@@ -64,9 +64,9 @@ namespace Common.Utils.Encryption
                     cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
                     cryptoStream.FlushFinalBlock();
 
-                    byte[] encryptedDataB = memoryStream.ToArray();
+                    byte[] decryptedBytes = memoryStream.ToArray();
 
-                    decryptedData = System.Text.Encoding.Default.GetString(encryptedDataB, 0, encryptedDataB.Length);
+                    decryptedData = System.Text.Encoding.Default.GetString(decryptedBytes, 0, decryptedBytes.Length);
                 }
                 finally
                 {
